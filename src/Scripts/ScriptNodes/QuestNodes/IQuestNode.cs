@@ -1,0 +1,13 @@
+using LORNEREX.Nodes;
+using XNode;
+
+namespace QuestNodes
+{
+
+    [System.Serializable]
+    public abstract class IQuestNode : INode
+    {
+        
+    }
+    
+}

@@ -1,0 +1,11 @@
+using XNode;
+using UnityEngine;
+
+namespace QuestNodes
+{
+    public abstract class IQuestTrigger : IQuestNode
+    {
+        
+    }
+
+}
