@@ -1,6 +1,6 @@
 using SOLDANO;
 using LORNEREX;
-using BB.Nodes;
+using LORNEREX.Nodes;
 using GARROTIX;
 using System;
 using UnityEngine;

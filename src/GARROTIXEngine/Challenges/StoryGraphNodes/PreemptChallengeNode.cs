@@ -1,5 +1,5 @@
 using LORNEREX;
-using BB.Nodes;
+using LORNEREX.Nodes;
 using UnityEngine;
 using XNode;
 

@@ -52,9 +52,9 @@ namespace ContentNodes {
 
 			// Flow - Any output
 			if (success) {
-				Propagate(GetOutputPort("success"), run: true);
+				Propagate(GetOutputPort("success"), prewarm: true);
 			} else {
-				Propagate(GetOutputPort("failed"), run: true);
+				Propagate(GetOutputPort("failed"), prewarm: true);
 			}
 		}
 	}

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using XNode;
-using BB.Nodes;
+using LORNEREX.Nodes;
 using SimpleJSON;
 using LORNEREX;
 using GARROTIX;

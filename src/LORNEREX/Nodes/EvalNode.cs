@@ -1,0 +1,6 @@
+namespace LORNEREX
+{
+    public abstract class EvalNode : Nodes.INode
+    {
+    }
+}
