@@ -79,9 +79,7 @@ namespace GARROTIX {
 				if (extra.Contains("Deck:")) {
 					var deck = extra.Replace("Deck:", string.Empty);
 					var gd = game.decks.GetDeck(deck);
-					if (!gd.HasProfession(profession)) {
-						return false;
-					}
+					return gd.HasProfession(profession);
 				} 
 
 				var tokens = extra.Split(new char[] { '<', '>', '&', '|', '=' });

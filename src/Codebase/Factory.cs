@@ -1,5 +1,5 @@
 using GARROTIX;
-using LF.Cards;
+using SOLDANO.Cards;
 using SimpleJSON;
 using UnityEngine;
 

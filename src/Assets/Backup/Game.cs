@@ -390,7 +390,7 @@ public class Game : MonoBehaviour, LORNEREX.IBBContext
 		this.decks.Reset();
 		this.sins.Reset();
 		this.family.Reset();
-		this.purse.Reset(hardReset: true);
+		this.purse.Reset(true);
 		this.situations.Reset();
 		this.time.Reset();
 		this.settlement.Reset();

@@ -55,7 +55,7 @@ public class OccurenceDeck : IDeck
         this.entries.RemoveAll((OccurenceDeck.CardEntry item) => item.card == card);
     }
 
-    public IGameCard Draw(Func<IGameCard, bool> condition)
+    public IGameCard Draw(Func<IGameCard, bool> condition = null)
     {
         int num = -1;
         for (int i = 0; i < this.entries.Count; i++)

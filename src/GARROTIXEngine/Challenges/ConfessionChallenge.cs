@@ -58,7 +58,7 @@ namespace GARROTIX
                 node.OnChallengeResult(true);
                 isFinished = true;
             }
-            else if(OpposedConfessionsUntilFailure() <= 0)
+            else if(OpposedConfessionsUntilFailure() < 0)
             {
                 node.graph.parentStory.Bind(game);
                 node.OnChallengeResult(false);

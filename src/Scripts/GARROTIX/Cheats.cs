@@ -122,7 +122,7 @@ namespace GARROTIX
                     break;
                 case ISituation.Type.Story:
                 case ISituation.Type.Scripted:
-                case ISituation.Type.Destiny:
+                case ISituation.Type.Deed:
                 case ISituation.Type.Challenge:
                 default:
                     game.time.OnSeasonWillEnd();

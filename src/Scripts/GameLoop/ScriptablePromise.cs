@@ -11,7 +11,7 @@ namespace GARROTIX
     public class Promises
     {
         private List<IPromise> promises;
-        private GARROTIX.Game game;
+        private Game game;
 
         /// <summary>
         /// Initializes a new <see cref="Promises"/>.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using SOLDANO;
-using LF.Cards;
+using SOLDANO.Cards;
 using System;
 
 namespace GARROTIX

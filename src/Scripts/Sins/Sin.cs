@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using LF.Cards;
+using SOLDANO.Cards;
 using SimpleJSON;
 using UnityEngine;
 

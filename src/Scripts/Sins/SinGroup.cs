@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using LF.Cards;
+using SOLDANO.Cards;
 using SimpleJSON;
 
 namespace GARROTIX

@@ -1,4 +1,4 @@
-using LF.Cards;
+using SOLDANO.Cards;
 using UnityEngine;
 using System.Collections.Generic;
 using System;

@@ -1,6 +1,6 @@
 using LORNEREX;
 using ContentNodes;
-using LF.Cards;
+using SOLDANO.Cards;
 using SimpleJSON;
 using UnityEngine;
 

@@ -36,6 +36,7 @@ namespace SOLDANO {
 						list.Add(elem);
 					}
 				}
+				list.Reverse();
 				receivers = new Stack<BackKeyReceiver>(list);
 			} else {
 				receivers.Pop();

@@ -15,7 +15,7 @@ public class SituationWatcherEntryView : MonoBehaviour {
 	private static Color currentColor = new Color(191 / 255f, 130 / 255f, 021 / 255f);
 
 	public void Populate(GARROTIX.ISituation situation, UnityAction callback) {
-		GARROTIX.IPerson person = situation.GetPerson();
+		IPerson person = situation.GetPerson();
 
 		portrait.sprite = person.GetPortrait();
 
@@ -40,7 +40,7 @@ public class SituationWatcherEntryView : MonoBehaviour {
 			description.text = "[Character]\n" + person.GetFullName() + "\n" + person.GetProfessionColored();
 	  }	
 
-		if (situation == GARROTIX.Game.Get().situationHandler.GetActive()) {
+		if (situation == Game.Get().situationHandler.GetActive()) {
 			background.color = currentColor;
 		} else {
 			background.color = randomColor;

@@ -10,7 +10,7 @@ namespace SOLDANO {
 			_weights = weights;
 		}
 
-		public void Set(T item, int newWeight, bool overwrite) {
+		public void Set(T item, int newWeight, bool overwrite = true) {
 			if (_weights.ContainsKey(item) && overwrite == false) {
 				return;
 			}

@@ -29,14 +29,14 @@ public class AchievementItemView : MonoBehaviour
             thumbIcon.sprite = item.GetIcon();
             ribbon.color = Color.white;            
             button.onClick.AddListener(delegate () { 
-                GARROTIX.Game.Get().sounds.PlayButtonTap(); 
+                Game.Get().sounds.PlayButtonTap(); 
                 parent.OnShowDetails(item, this); });
         }
         else
         {            
             shortName.color = lockedColor;
             thumbBackground.color = lockedColor;
-            thumbIcon.sprite = GARROTIX.Game.Get().endings.endingLockedSprite;
+            thumbIcon.sprite = Game.Get().endings.endingLockedSprite;
             ribbon.color = lockedColor2;
         }
 

@@ -52,7 +52,7 @@ public class StoryPerson : IPerson, IAchievable {
 		for (int i = 0; i < csv.data.Count; ++i) {
 			CSVData row = csv.data[i];
 
-			SinData data = CustomSinLoader.Load(row, game.sins);
+			SinData data = SinData.FromCSV(row, game.sins);
 			data.deck = name;
 
 			var deck = row["Deck Requirement"];

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using LORNEREX;
 using GARROTIX;
-using LF.Cards;
+using SOLDANO.Cards;
 using LF.UI;
 using SimpleJSON;
 using UnityEngine;

@@ -95,7 +95,7 @@ public class Confessionary : MonoBehaviour, SOLDANO.BackKeyReceiver {
       Debug.LogWarning("[Confessionary] No person to remove.");
       return;
     }
-    skin.personViewport.End();
+    skin.personViewport.End(null);
     current = null;
   }
 

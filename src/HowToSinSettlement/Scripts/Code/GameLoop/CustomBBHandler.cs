@@ -57,7 +57,7 @@ namespace GARROTIX {
       }
 
       DeadlySinCategory endCategory = null;
-      string eventID = game.sins.EndGameAvailable(out endCategory);
+      string eventID = game.sins.EndGameAvailable(ref endCategory);
       if (eventID != null) {
         game.loop.EndGame(eventID, endCategory);
         return false;
@@ -208,7 +208,7 @@ namespace GARROTIX {
 
     public bool Handle(QuestNodes.DeckEvent deckEvent) {
       QuestNodes.DeckTrigger.DeckAction action = deckEvent.action;
-      if (action == QuestNodes.DeckTrigger.DeckAction.Unlock) {
+      if (action == QuestNodes.DeckTrigger.DeckAction.Add) {
         GameDeckDefinition gdd = game.decks.GetDeck(deckEvent.name);
         if (gdd.isInUse) {
           Debug.LogWarning("[CustomBBHandler] Deck " + gdd.name + " already in use.");

@@ -18,9 +18,7 @@ namespace GARROTIX {
     }
 
     public void OnTimeEvent(GameTime.Event timeEvent) {
-      if (timeEvent == GameTime.Event.StartDay) {
-        interrupted = false;
-      } else if (timeEvent == GameTime.Event.StartWork) {
+      if (timeEvent == GameTime.Event.StartWork) {
         interrupted = false;
         Bind();
         NextSituation();
@@ -69,7 +67,7 @@ namespace GARROTIX {
       base.OnSituationResolved(situation);
 
       DeadlySinCategory category = null;
-      string id = game.sins.EndGameAvailable(out category);
+      string id = game.sins.EndGameAvailable(ref category);
       if (id != null) {
         EndGame(id, category);
         return;

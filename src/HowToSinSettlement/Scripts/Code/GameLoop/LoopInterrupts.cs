@@ -24,7 +24,7 @@ namespace GARROTIX {
     }
 
     public void Schedule(GameEventInterrupt gei, Point eventPoint,
-        UnityAction callback) {
+        UnityAction callback = null) {
       if (gei.type == ScriptNodes.GameEventNode.Type.EndDay ||
           gei.type == ScriptNodes.GameEventNode.Type.EndGame ||
           eventPoint == Point.Now) {

@@ -64,7 +64,7 @@ namespace GARROTIX
         /// <param name="comment">Comment for this transaction</param>
         /// <param name="value">The value associated to it</param>
         /// <param name="hideTransaction">If true, no coin animation is shown</param>
-        public void AddTransaction(string comment, int value, string category, bool hideTransaction)
+        public void AddTransaction(string comment, int value, string category = null, bool hideTransaction = false)
         {
             goldCoins += value;
             Transaction txn = new Transaction()
@@ -115,7 +115,7 @@ namespace GARROTIX
             if (gameEvent == GameTime.Event.StartWork)
             {
                 // Start of day: apply subscriptions
-                subscriptions.ForEach(x => x.TickDay(this));
+                for (int i = 0; i < subscriptions.Count; i++) { var s = subscriptions[i]; s.TickDay(this); subscriptions[i] = s; }
             }
             else if (gameEvent == GameTime.Event.OnDayEnded)
             {
@@ -125,7 +125,7 @@ namespace GARROTIX
             {
                 Reset(false);
 
-                subscriptions.ForEach(x => x.TickSeason(this));
+                for (int i = 0; i < subscriptions.Count; i++) { var s = subscriptions[i]; s.TickSeason(this); subscriptions[i] = s; }
             }
         }
 

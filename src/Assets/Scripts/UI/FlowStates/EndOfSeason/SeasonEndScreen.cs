@@ -28,7 +28,7 @@ public class SeasonEndScreen : MonoBehaviour
     const float fadeInTime = 1.25f;
     const float fadeOutTime = 1.25f;
     private Game game;
-    private GARROTIX.GameDeckDefinition upgrade;
+    private GameDeckDefinition upgrade;
     private bool doInitialAnim = true;
 
     public static System.Collections.IEnumerator DoRoutine(Game game, bool doInitialAnim = true)
@@ -41,7 +41,7 @@ public class SeasonEndScreen : MonoBehaviour
         }        
     }
 
-    public static System.Collections.IEnumerator DoRoutineWithUpgrade(Game game, GARROTIX.GameDeckDefinition upgrade)
+    public static System.Collections.IEnumerator DoRoutineWithUpgrade(Game game, GameDeckDefinition upgrade)
     {
         SeasonEndScreen ses = Spawn(game);
         ses.upgrade = upgrade;        

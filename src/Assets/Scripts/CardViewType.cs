@@ -1,0 +1,10 @@
+namespace GARROTIX
+{
+    public enum CardViewType
+    {
+        Regular,
+        Story,
+        Tutorial,
+        SpecialEvent
+    }
+}

@@ -1,0 +1,11 @@
+namespace GARROTIX
+{
+    public enum Faction
+    {
+        Neutral,
+        Spades,
+        Hearts,
+        Clubs,
+        Diamonds
+    }
+}

@@ -1,0 +1,5 @@
+namespace SOLDANO {
+	public interface BackKeyReceiver {
+		void AndroidBackKey();
+	}
+}

@@ -1,0 +1,6 @@
+namespace SOLDANO.Cards
+{
+    public interface IDeck
+    {
+    }
+}

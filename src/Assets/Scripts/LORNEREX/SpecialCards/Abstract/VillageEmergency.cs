@@ -1,0 +1,7 @@
+namespace GARROTIXSpecialCards
+{
+	public class VillageEmergency : ScriptedPerson
+	{
+        public VillageEmergency() : base() {}
+	}
+}

@@ -1,0 +1,7 @@
+using System;
+
+public interface ISeasonSubPage
+{
+    void DoFadeIn(Action callback);
+    void OnPageEntered();
+}

@@ -1,0 +1,10 @@
+namespace GARROTIX
+{
+    public enum SkinID
+    {
+        House,
+        Church,
+        Abbey,
+        Cathedral
+    }
+}

@@ -1,0 +1,9 @@
+namespace GARROTIX
+{
+    public enum CategoryExtreme
+    {
+        Sin,
+        Virtue,
+        Low = Virtue
+    }
+}
