@@ -82,6 +82,8 @@ public class SinCategoryThumb : MonoBehaviour, IPointerClickHandler
 
     void ShowValue(bool animate)
     {
+        if (category == null)
+            return;
         if (changing != null)
         {
             StopCoroutine(changing);
