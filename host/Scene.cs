@@ -10,7 +10,6 @@ namespace Host
         public static GameObject Build()
         {
             new GameObject("EventSystem", typeof(EventSystem));
-            new GameObject("Main Camera", typeof(Camera));
 
             var sounds = new GameObject("Sounds").AddComponent<GARROTIX.Sounds>();
             foreach (var field in typeof(GARROTIX.Sounds).GetFields(BindingFlags.Public | BindingFlags.Instance))

@@ -5,7 +5,7 @@ using System.Text;
 using SOLDANO;
 using Xunit;
 
-namespace Game.Tests
+namespace GameTests
 {
     public class DataTests
     {

@@ -117,7 +117,7 @@ namespace GARROTIX {
                 game.purse.AddTransaction("Confession of " + person.GetFullName(), data.forgiveGoldMod, type, false);
             } else if (!right && data.punishGoldMod != 0) {
                 // Punished, apply punish penalty
-                String type = data.forgiveGoldMod <= 0 ? "Alms" : "Bribe";
+                String type = data.punishGoldMod <= 0 ? "Alms" : "Bribe";
                 game.purse.AddTransaction("Confession of " + person.GetFullName(), data.punishGoldMod, type, false);
             }
 

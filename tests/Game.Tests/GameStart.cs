@@ -1,0 +1,28 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace GameTests
+{
+    // Starts the game as the host does: the scene builder, then frames, on a save folder of the test's own.
+    public static class GameStart
+    {
+        public static string NewSaveFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        public static Game Run(string saveFolder = null, float seconds = 6f)
+        {
+            PlayerLoop.Reset();
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", saveFolder ?? NewSaveFolder());
+            Environment.SetEnvironmentVariable("GAME_SEED", "7");
+            PlayerLoop.SceneBuilder = () => Host.Scene.Build();
+            Host.Scene.Build();
+            PlayerLoop.Run(seconds);
+            return Game.Get();
+        }
+    }
+}
