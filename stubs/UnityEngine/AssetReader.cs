@@ -130,6 +130,10 @@ namespace UnityEngine
                 }
                 catch (Exception e) when (!(e is OutOfMemoryException)) { Debug.LogWarning("Asset: cannot set " + t.Name + "." + kv.Key + ": " + e.Message); }
             }
+            // As Unity: serialized plain classes, lists and arrays are never left null.
+            foreach (var f in Serial.Fields(t))
+                if (f.GetValue(target) == null && !f.FieldType.IsValueType && f.FieldType != typeof(string) && !typeof(Object).IsAssignableFrom(f.FieldType))
+                    f.SetValue(target, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Serial.New(f.FieldType));
         }
 
         object Convert(JsonNode j, Type t, object existing)
