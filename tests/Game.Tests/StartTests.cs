@@ -14,9 +14,14 @@ namespace GameTests
         {
             var situation = game.situationHandler.GetActive();
             PlayerLoop.PressKey(forgive ? KeyCode.RightArrow : KeyCode.LeftArrow);
+            WaitForNext(game, situation);
+            return situation;
+        }
+
+        public static void WaitForNext(Game game, ISituation situation)
+        {
             for (int i = 0; i < 60 && (game.situationHandler.GetActive() == situation || game.confessionary.card.state != ConfessionCard.State.WaitingInput); i++)
                 PlayerLoop.Run(0.25f);
-            return situation;
         }
 
         // Judges cards until a random deed is judged; checks that the gauges and gold moved by its modifiers.
