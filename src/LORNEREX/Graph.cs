@@ -30,6 +30,8 @@ namespace LORNEREX
                 this.evaluator = new EvalEngine();
             if (this.preprocessor == null)
                 this.preprocessor = new TextPreprocessor(this.evaluator);
+            if (this.current == null)
+                this.current = this.root;
         }
 
         public void Bind(IBBContext context)

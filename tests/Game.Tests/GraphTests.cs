@@ -36,7 +36,7 @@ namespace GameTests
             var graph = story.stage.ToJSON();
             var variables = story.evaluator.GetJSONCache();
             card.Reset();
-            Assert.Null(story.stage.current);
+            Assert.NotSame(again, story.stage.current);
             story.evaluator.LoadJSONCache(variables);
             story.stage.FromJSON(graph);
             Assert.Same(again, story.stage.current);

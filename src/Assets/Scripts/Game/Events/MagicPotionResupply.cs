@@ -18,7 +18,7 @@ namespace GARROTIX {
                 salesmanItemRef = new GARROTIX.SituationID {
                     type = GARROTIX.ISituation.Type.Story,
                     deckID = "Chloroform",
-                    id = "Resupply",
+                    id = "Salesman",
                     payload = "Resupply",
                     baseWeight = 100
                 };
