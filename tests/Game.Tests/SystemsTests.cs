@@ -98,6 +98,18 @@ namespace GameTests
         }
 
         [Fact]
+        public void SinStreamsReachTheirDecksAndComeBackFromTheSave()
+        {
+            var game = GameStart.Run();
+            var data = game.decks.decks["Hamlet"].sinStreams.Single();
+            var stream = new SinStream(game, data);
+            stream.Forgive();
+            var loaded = (SinStream)Factory.CardFromJSON(stream.ToJSON());
+            Assert.Same(data, loaded.data);
+            Assert.Equal(data.sins[1].text, loaded.GetCurrentSin().data.text);
+        }
+
+        [Fact]
         public void SaveVersionIsAcceptedMigratedOrRefused()
         {
             var game = GameStart.Run();

@@ -348,6 +348,7 @@ public class Game : MonoBehaviour, LORNEREX.IBBContext
 	{
 		this.time.Update();
 		SOLDANO.BackStack.Update();
+		GARROTIX.Cheats.Update();
 	}
 
 	/// <summary>
@@ -639,6 +640,11 @@ public class GameDecks {
 				yield return null;
 			}
 		}
+
+		// Sin streams, and their sins, go to their decks
+		List<GARROTIX.SinStreamData> streams = new SOLDANO.CSVReader(gd.sinStreams.bytes).data.ConvertAll(GARROTIX.SinStreamData.FromCSV);
+		streams.ForEach(x => this.decks[x.deck].sinStreams.Add(x));
+		new SOLDANO.CSVReader(gd.sinStreamsEntries.bytes).data.ForEach(x => streams.Find(s => s.id == x.IntValue("StreamID")).LoadSin(x, this.game.sins));
 	}
 
 	/// <summary>
