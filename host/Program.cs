@@ -14,8 +14,9 @@ namespace Host
     {
         public static void Main()
         {
-            PlayerLoop.SceneBuilder = () => Scene.Build();
-            Scene.Build();
+            Func<GameObject> build = Environment.GetEnvironmentVariable("GAME_SCENE") switch { "test" => TestScene.Build, "effects" => TestScene.BuildEffectDemo, _ => Scene.Build };
+            PlayerLoop.SceneBuilder = () => build();
+            build();
             PlayerLoop.Step();
             string line;
             while ((line = Console.ReadLine()) != null)

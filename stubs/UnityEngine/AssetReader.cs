@@ -149,7 +149,9 @@ namespace UnityEngine
                     Object tgt = target;
                     if (target != null) foreach (var comp in target.comps) if (Engine.FindMethod(comp.GetType(), method, true) != null) { tgt = comp; break; }
                     if (tgt == null) Debug.LogWarning("Asset: no target '" + c["target"] + "' for " + method);
-                    add.Invoke(ev, new[] { tgt, method, Raw(c["arg"]) });
+                    // An object argument ({"$ref": path}) is taken as the type of the method's parameter, as Unity's persistent calls do.
+                    object arg = c["arg"] is JsonObject a && (string)a["$ref"] is string r && tgt != null ? Resolve(r, Engine.FindMethod(tgt.GetType(), method, true)?.GetParameters() is { Length: 1 } ps ? ps[0].ParameterType : typeof(Object)) : Raw(c["arg"]);
+                    add.Invoke(ev, new[] { tgt, method, arg });
                 }
                 return ev;
             }

@@ -29,13 +29,13 @@ public class TestView : MonoBehaviour
             foreach (GARROTIX.CardGraph special in deck.special)
             {
                 GARROTIX.CardGraph graph = special;
-                AddEntry(deck.name + ": " + graph.name, () => runner.RunSpecial(graph));
+                AddEntry(deck.name + ": " + graph.name, graph.name, () => runner.RunSpecial(graph));
             }
 
             foreach (Story story in deck.stories)
             {
                 Story s = story;
-                AddEntry(deck.name + ": " + s.name, () => runner.RunStory(s));
+                AddEntry(deck.name + ": " + s.name, s.name, () => runner.RunStory(s));
             }
         }
 
@@ -44,9 +44,10 @@ public class TestView : MonoBehaviour
         ShowVariables(null);
     }
 
-    void AddEntry(string label, UnityEngine.Events.UnityAction run)
+    void AddEntry(string label, string name, UnityEngine.Events.UnityAction run)
     {
         GameObject go = Instantiate(entryPrefab, entryContainer);
+        go.name = name;
         go.SetActive(true);
         go.GetComponentInChildren<Text>().text = label;
         go.GetComponent<Button>().onClick.AddListener(() =>
