@@ -21,7 +21,9 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path, Type type)
         {
-            path = (path ?? "").Replace('\\', '/').Trim('/');
+            path = (path ?? "").Replace('\\', '/');
+            if (IsArt(type) && (path.Length == 0 || path.EndsWith("/"))) return null; // a folder is no asset
+            path = path.Trim('/');
             if (IsArt(type)) return Cached("art:" + type.Name + ":" + path, () =>
             {
                 var o = (Object)Serial.New(type);

@@ -75,6 +75,7 @@ public class StoryPerson : IPerson, IAchievable {
 			});
 
 			sinDealer.Append(tmpSins);
+			game.decks.confessions.story.Append(this);
 		}
 	}
 

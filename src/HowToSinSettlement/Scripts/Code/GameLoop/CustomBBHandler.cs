@@ -112,6 +112,7 @@ namespace GARROTIX {
         return true;
       } else if (stringEvent.eventID == "buyChloroform") {
         game.purse.DeltaChloroform(5);
+        game.tutorials.Complete(Tutorials.Step.Chloroform);
 
         MagicPotionResupply.Schedule(game);
         return true;
