@@ -1,12 +1,10 @@
 using UnityEngine;
 using UnityEngine.UI;
 using GARROTIX;
-using SOLDANO;
 
 // A deed sent someone to the stake; with doEndDay the burning takes the rest of the work day.
-public class BurnOnStakePopup : IModalWindow, BackKeyReceiver
+public class BurnOnStakePopup : AnimatedPopup
 {
-    public Animator animator;
     public Text content;
 
     public static BurnOnStakePopup Spawn(RectTransform parent, string text, bool doEndDay)
@@ -33,35 +31,5 @@ public class BurnOnStakePopup : IModalWindow, BackKeyReceiver
         base.Awake();
 
         Game.Get().sounds.PlayBurnOnStake();
-        animator.enabled = true;
-        animator.Play("Show", -1, 0f);
-
-        BackStack.Register(this);
-    }
-
-    public void OnContinue()
-    {
-        Game.Get().sounds.PlayButtonTap();
-        Game.Get().sounds.PlayModal(false);
-        animator.Play("Hide", -1, 0f);
-    }
-
-    public void OnAnimEnded(string animName)
-    {
-        if (animName == "Hide")
-        {
-            Destroy(gameObject);
-        }
-    }
-
-    protected override void OnDestroy()
-    {
-        base.OnDestroy();
-        BackStack.Unregister(this);
-    }
-
-    public void AndroidBackKey()
-    {
-        OnContinue();
     }
 }

@@ -1,11 +1,8 @@
 using UnityEngine;
-using SOLDANO;
 
 // Asks whether to leave the game (the back key on the main menu or with someone in the confessional).
-public class ExitConfirmationPopup : IModalWindow, BackKeyReceiver
+public class ExitConfirmationPopup : AnimatedPopup
 {
-    public Animator animator;
-
     public static ExitConfirmationPopup Spawn(RectTransform parent)
     {
         GameObject prefab = Game.Get().uiPrefabs.VayaConDios;
@@ -18,10 +15,6 @@ public class ExitConfirmationPopup : IModalWindow, BackKeyReceiver
         base.Awake();
 
         Game.Get().sounds.PlayModal(true);
-        animator.enabled = true;
-        animator.Play("Show", -1, 0f);
-
-        BackStack.Register(this);
     }
 
     public void OnQuit()
@@ -32,27 +25,6 @@ public class ExitConfirmationPopup : IModalWindow, BackKeyReceiver
 
     public void OnStay()
     {
-        Game.Get().sounds.PlayButtonTap();
-        Game.Get().sounds.PlayModal(false);
-        animator.Play("Hide", -1, 0f);
-    }
-
-    public void OnAnimEnded(string animName)
-    {
-        if (animName == "Hide")
-        {
-            Destroy(gameObject);
-        }
-    }
-
-    protected override void OnDestroy()
-    {
-        base.OnDestroy();
-        BackStack.Unregister(this);
-    }
-
-    public void AndroidBackKey()
-    {
-        OnStay();
+        OnContinue();
     }
 }

@@ -1,12 +1,10 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using SOLDANO;
 
 // A parish improvement: announced when its deck unlocks, or shown again ("dry") from the parish view.
-public class ImprovementPopup : IModalWindow, BackKeyReceiver
+public class ImprovementPopup : AnimatedPopup
 {
-    public Animator animator;
     public Image icon;
     public Text title;
     public Text description;
@@ -37,41 +35,5 @@ public class ImprovementPopup : IModalWindow, BackKeyReceiver
         popup.title.text = deck.improvementName;
         popup.description.text = deck.unlockMessage;
         return popup;
-    }
-
-    protected override void Awake()
-    {
-        base.Awake();
-
-        animator.enabled = true;
-        animator.Play("Show", -1, 0f);
-
-        BackStack.Register(this);
-    }
-
-    public void OnContinue()
-    {
-        Game.Get().sounds.PlayButtonTap();
-        Game.Get().sounds.PlayModal(false);
-        animator.Play("Hide", -1, 0f);
-    }
-
-    public void OnAnimEnded(string animName)
-    {
-        if (animName == "Hide")
-        {
-            Destroy(gameObject);
-        }
-    }
-
-    protected override void OnDestroy()
-    {
-        base.OnDestroy();
-        BackStack.Unregister(this);
-    }
-
-    public void AndroidBackKey()
-    {
-        OnContinue();
     }
 }

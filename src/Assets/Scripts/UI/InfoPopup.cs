@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SOLDANO;
 
-public class InfoPopup : IModalWindow, BackKeyReceiver
+public class InfoPopup : AnimatedPopup
 {
-    public Animator animator;
     public Text content;
 
     public static InfoPopup Spawn(RectTransform parent, string text)
@@ -21,35 +19,5 @@ public class InfoPopup : IModalWindow, BackKeyReceiver
         base.Awake();
 
         Game.Get().sounds.PlayModal(true);
-        animator.enabled = true;
-        animator.Play("Show", -1, 0f);
-
-        BackStack.Register(this);
-    }
-
-    public void OnContinue()
-    {
-        Game.Get().sounds.PlayButtonTap();
-        Game.Get().sounds.PlayModal(false);
-        animator.Play("Hide", -1, 0f);
-    }
-
-    public void OnAnimEnded(string animName)
-    {
-        if (animName == "Hide")
-        {
-            Destroy(gameObject);
-        }
-    }
-
-    protected override void OnDestroy()
-    {
-        base.OnDestroy();
-        BackStack.Unregister(this);
-    }
-
-    public void AndroidBackKey()
-    {
-        OnContinue();
     }
 }
