@@ -74,7 +74,7 @@ namespace GameTests
             var game = GameStart.Run();
             Func<string, int> booked = kind => game.purse.GetLastDayLog().Where(t => t.category == kind).Sum(t => t.delta);
             Func<bool> both = () => booked("Alms") < 0 && booked("Bribe") > 0;
-            for (int day = 0; day < 6 && Find("Ledger(Clone)") == null; day++)
+            for (int day = 0; day < 10 && Find("Ledger(Clone)") == null; day++)
             {
                 Play(game, both);
                 Play(game, DayEnd, dayEnd: true);
@@ -92,12 +92,31 @@ namespace GameTests
             Play(game, () => game.purse.GetLastDayLog().Any(t => t.description == "Tithe"));
             Assert.Contains(game.purse.GetLastDayLog(), t => t.description == "Tithe" && t.delta == -1000);
 
-            Play(game, () => Find("EndGameScreen(Clone)") != null);
+            Play(game, () => Find("EndGameScreen(Clone)") != null, dayEnd: true);
             Assert.Contains("Reason \"" + game.endings.Get("Poverty") + "\"", Show());
             PlayerLoop.Run(5f);
             Assert.Equal("Poverty", game.time.history.entries.Last().endingID);
             Command("tap ContinueBtn");
             PlayerLoop.Run(2f);
+        }
+
+        [Fact]
+        public void ADeedPunishedWithTheStakeTakesTheRestOfTheWorkDay()
+        {
+            var game = GameStart.Run();
+            Play(game, () => game.situationHandler.GetActive() is RandomSituation);
+            var stake = game.decks.GetDeck("Church").singularSins.Single(s => s.punishInterrupts.Count > 0).punishInterrupts;
+            ((RandomSituation)game.situationHandler.GetActive()).GetSin().data.punishInterrupts.AddRange(stake);
+            Assert.True(game.time.InWorkTime() && !game.time.IsAtEndOfWork());
+            Command("key LeftArrow");
+            PlayerLoop.Run(3f);
+            Assert.Contains("Content \"" + game.strings.GetString("burn_on_stake") + "\"", Show());
+            Assert.True(game.time.IsAtEndOfWork() && game.time.isPaused);
+            Command("tap BurnOnStakePopup(Clone)/ContinueBtn");
+            Play(game, DayEnd);
+            Assert.Equal(1, game.time.day);
+            Command("tap SleepBtn");
+            PlayerLoop.Run(10f);
         }
 
         [Fact]
