@@ -130,9 +130,25 @@ namespace GameTests
         }
 
         [Fact]
-        public void TheBishopsTrialsChallengesSucceedOrFail()
+        public void TheJesterTakesThePriestToTheCircus()
         {
             var game = GameStart.Run();
+            game.tutorials.Complete(Tutorials.Step.FirstNewSeason);
+            Decide(game, true);
+            Decide(game, true);
+            Raise(game, ISituation.Type.Scripted, "Tutorial", "travellingCircus");
+            for (int i = 0; i < 5 && Text("Name") != "Pip the Jester"; i++)
+                Decide(game, true);
+            Decide(game, true);
+            PlayerLoop.Run(5f);
+            Assert.Contains("Reason \"" + game.endings.Get("The Travelling Circus") + "\"", Show());
+            Assert.Equal("The Travelling Circus", game.time.history.entries.Last().endingID);
+        }
+
+        // The Bishop's trials begun, up to their first, the confession challenge: five of the next seven forgiven
+        // (the challenge's situation raised to come next).
+        static (LORNEREX.Story, ConfessionChallenge) BeginTrials(Game game)
+        {
             game.tutorials.Complete(Tutorials.Step.FirstNewSeason);
             game.decks.UnlockDeck("Church");
             game.decks.UnlockDeck("Chloroform");
@@ -141,12 +157,33 @@ namespace GameTests
             Decide(game, true);
             var trials = Assert.IsType<StorySituation>(Active(game)).story.data;
             Assert.Equal("BishopsTrials", trials.name);
-            int Passed() => (int)trials.evaluator.GetVariable("passed").getArgumentValue();
-
-            // confession: five of the next seven forgiven (the challenge's situation raised to come next)
             Decide(game, true);
             var confession = Assert.Single(game.challenges.activeConfessionChallenges);
             Raise(game, ISituation.Type.Challenge, confession.id, null);
+            return (trials, confession);
+        }
+
+        [Fact]
+        public void AConfessionChallengeFailsOnceItCanNoLongerBeMet()
+        {
+            var game = GameStart.Run();
+            var (trials, confession) = BeginTrials(game);
+            for (int i = 0; i < 4 && confession.punishment < 2; i++)
+                Decide(game, false);
+            Assert.False(confession.isFinished); // the five left forgiven would still meet it
+            Decide(game, false);
+            Assert.True(confession.isFinished);
+            Assert.Equal((0, 3), (confession.forgiveness, confession.punishment));
+            Assert.Null(trials.evaluator.GetVariable("passed"));
+            Assert.StartsWith("Second trial", ((CardNode)trials.stage.current).GetLine());
+        }
+
+        [Fact]
+        public void TheBishopsTrialsChallengesSucceedOrFail()
+        {
+            var game = GameStart.Run();
+            var (trials, confession) = BeginTrials(game);
+            int Passed() => (int)trials.evaluator.GetVariable("passed").getArgumentValue();
             for (int i = 0; i < 8 && !confession.isFinished; i++)
                 Decide(game, true);
             Assert.True(confession.isFinished);
