@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's WWW/WWWForm and UnityEngine.Networking.UnityWebRequest: real HTTP (System.Net.Http) sent to GAME_WEB in place of the URL's scheme and host.
+// Stand-in for UnityEngine's WWW/WWWForm and UnityEngine.Networking.UnityWebRequest: real HTTP (System.Net.Http) sent to GAME_WEB in place of the URL's scheme and host,
+// answered on a later frame than the request's, without blocking the player loop.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -10,6 +11,7 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
         readonly Task task;
+        readonly int frame = Time.frameCount;
         internal int status;
         internal string error, statusLine;
         internal byte[] bytes = new byte[0];
@@ -39,7 +41,7 @@ namespace UnityEngine
             });
         }
 
-        internal bool Finish() { task?.Wait(); return true; }
+        internal bool Finish() => Time.frameCount > frame && (task == null || task.IsCompleted);
     }
 
     public sealed class WWWForm

@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 
 namespace GameTests
@@ -23,6 +25,13 @@ namespace GameTests
             Host.Scene.Build();
             PlayerLoop.Run(seconds);
             return Game.Get();
+        }
+
+        // Runs frames until the condition holds, for at most ten real seconds: a web answer comes on a later frame, in real time.
+        public static void RunUntil(Func<bool> condition)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition() && watch.Elapsed.TotalSeconds < 10) { PlayerLoop.Step(); Thread.Sleep(1); }
         }
     }
 }

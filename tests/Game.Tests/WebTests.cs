@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GARROTIX;
@@ -38,28 +39,54 @@ namespace GameTests
         {
             string save = GameStart.NewSaveFolder();
             Start(save);
+            GameStart.RunUntil(() => Tracker(save)["payloads"].Count == 0);
             var open = Assert.Single(server.events, e => e.name == "GameOpen");
             Assert.Equal(Tracker(save)["uniqueID"].Value, open.Prop("distinct_id"));
             Assert.Equal(0, Tracker(save)["payloads"].Count);
         }
 
-        [Fact]
-        public void OfflineEventsAreKeptInTheBigTAndSentOnTheNextStart()
+        // The events that theBigT.dat still holds, in order: a batched payload holds several.
+        static List<string> KeptEvents(string save)
+        {
+            var kept = Tracker(save)["payloads"];
+            var events = new List<string>();
+            for (int i = 0; i < kept.Count; i++)
+            {
+                var data = kept[i]["data"];
+                if (data.AsArray.Count == 0) events.Add(data["event"].Value);
+                for (int j = 0; j < data.AsArray.Count; j++) events.Add(data[j]["event"].Value);
+            }
+            return events;
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void UnsentEventsAreKeptInTheBigTAndSentOnTheNextStart(bool closedPort)
         {
             string save = GameStart.NewSaveFolder();
-            Start(save, online: false);
-            Assert.Equal(NetworkReachability.NotReachable, Application.internetReachability);
-            var kept = Tracker(save)["payloads"];
-            var names = Enumerable.Range(0, kept.Count).Select(i => kept[i]["data"]["event"].Value).ToList();
+            if (closedPort)
+            {
+                // Nothing listens there: each failed send is retried on a later frame, and kept meanwhile.
+                Environment.SetEnvironmentVariable("GAME_WEB", new WebStandIn().address);
+                GameStart.Run(save);
+                Do("key D");
+                PlayerLoop.Run(5f);
+            }
+            else
+            {
+                Start(save, online: false);
+                Assert.Equal(NetworkReachability.NotReachable, Application.internetReachability);
+            }
+            var names = KeptEvents(save);
             Assert.Contains("GameOpen", names);
             Assert.Empty(server.events);
 
             Start(save);
-            PlayerLoop.Run(1f);
+            GameStart.RunUntil(() => KeptEvents(save).Count == 0);
             Assert.Equal(names, server.events.Take(names.Count).Select(e => e.name));
             Assert.Contains("GameOpen", server.events.Skip(names.Count).Select(e => e.name));
             Assert.All(server.events, e => Assert.Equal(Tracker(save)["uniqueID"].Value, e.Prop("distinct_id")));
-            Assert.Equal(0, Tracker(save)["payloads"].Count);
         }
 
         [Fact]
@@ -76,7 +103,7 @@ namespace GameTests
             Do("tap Content/SituationEntry(Clone)");
             Do("type Form/Comment wrong sin here");
             Do("tap SubmitBtn");
-            PlayerLoop.Run(0.5f);
+            GameStart.RunUntil(() => server.reports.Count > 0);
             var report = Assert.Single(server.reports);
             Assert.Equal(judged.type.ToString(), report["type"]);
             Assert.Equal(judged.deckID ?? "", report["deck"]);
@@ -93,7 +120,7 @@ namespace GameTests
             int gold = game.purse.goldCoins;
             Do("tap Clock");
             Do("tap SuicideBtn");
-            PlayerLoop.Run(5f);
+            GameStart.RunUntil(() => server.events.Any(e => e.name == "Death"));
             var death = Assert.Single(server.events, e => e.name == "Death");
             Assert.Equal("Suicide", death.Prop("death"));
             Assert.Equal(gold.ToString(), death.properties.GetProperty("progress").GetProperty("gold").GetRawText().Trim('"'));
