@@ -179,6 +179,26 @@ namespace GameTests
         }
 
         [Fact]
+        public void AChallengeCardStillInTheDaysDrawIsNotDealtAfterTheResult()
+        {
+            var game = GameStart.Run();
+            var (trials, confession) = BeginTrials(game);
+            for (int i = 0; i < 8 && confession.forgiveness < 4; i++)
+                Decide(game, true);
+            game.situations.situationBuffer.Replenish(); // the day's draw holds challenge cards
+            for (int i = 0; i < 8 && !confession.isFinished; i++)
+                Decide(game, true);
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.IsNotType<ChallengeSituation>(Active(game));
+                Decide(game, true);
+            }
+            Assert.Equal((5, 0), (confession.forgiveness, confession.punishment));
+            Assert.Equal(1, (int)trials.evaluator.GetVariable("passed").getArgumentValue());
+            Assert.Single(game.challenges.categoryCaps);
+        }
+
+        [Fact]
         public void TheBishopsTrialsChallengesSucceedOrFail()
         {
             var game = GameStart.Run();

@@ -59,6 +59,7 @@ namespace ContentNodes
                 payload = null
             };
             Game.Get().situations.RemoveSituation(situationId);
+            Game.Get().situations.situationBuffer.queue.RemoveAll(x => x.type == GARROTIX.ISituation.Type.Challenge && x.AsSituationID().deckID == challengeId);
 
             // Restore situation
             situationId = new GARROTIX.SituationID
