@@ -145,6 +145,26 @@ namespace GameTests
             Assert.Equal("The Travelling Circus", game.time.history.entries.Last().endingID);
         }
 
+        [Fact]
+        public void ASecondPriestMeetsTheJacksNewGameCardAndNoWifesTutorial()
+        {
+            var game = GameStart.Run();
+            Decide(game, true); // the Jack's opening: his card, then the deed he confesses
+            Decide(game, true);
+            EndDay(game); // Maria's tutorial comes before the evening
+            Sleep(game);
+            Command("key D");
+            PlayerLoop.Run(3f);
+            Command("tap ContinueBtn");
+            PlayerLoop.Run(3f);
+            Command("tap NewGameBtn");
+            PlayerLoop.Run(6f);
+            var jack = Assert.IsType<StorySituation>(Active(game));
+            Assert.Equal(("Jack of Spades", "NewGame"), (jack.GetID(), jack.story.data.currentStage));
+            Assert.StartsWith("Another collar, another priest.", Find("Paragraph(Clone)").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.DoesNotContain("WifeTutorial", game.situations.promises.ToJSON().ToString());
+        }
+
         // The Bishop's trials begun, up to their first, the confession challenge: five of the next seven forgiven
         // (the challenge's situation raised to come next).
         static (LORNEREX.Story, ConfessionChallenge) BeginTrials(Game game)

@@ -198,6 +198,11 @@ namespace GARROTIX {
           game.onSituationDone(sc);
         } else if (active.type == GARROTIX.ISituation.Type.Story) {
           StorySituation story = active as StorySituation;
+          if (story.story.data.name == "Jack of Spades" && story.story.data.currentStage == "First") {
+            game.tutorials.Complete(Tutorials.Step.FirstAceCard);
+          } else if (story.story.data.name == "WifeTutorial") {
+            game.tutorials.Complete(Tutorials.Step.Wife);
+          }
           game.situationHandler.OnSituationResolved(story);
           game.onSituationDone(story);
         }
