@@ -32,7 +32,7 @@ namespace Host
         // Runs one command; returns what it prints, or null on quit.
         public static string Command(string line)
         {
-            var parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            var parts = line.Split(' ', line.StartsWith("tap ") ? 2 : 3, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0)
                 return "";
             switch (parts[0])
