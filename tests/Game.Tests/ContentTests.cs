@@ -14,14 +14,6 @@ namespace GameTests
         static string Text(string name) => Find(name)?.GetComponent<UnityEngine.UI.Text>()?.text;
         static ISituation Active(Game game) => game.situationHandler.GetActive();
 
-        // The game as the host starts it, with the mill fire left out of the Hamlet's deal: it ends the work day wherever it comes.
-        static Game StartWithoutTheMillFire()
-        {
-            var game = GameStart.Run();
-            game.decks.GetDeck("Hamlet").stories.Find(x => x.name == "MillFire").weight = 0;
-            return game;
-        }
-
         // Judges the card on screen and runs until the next card waits, from the same situation or another.
         static void Decide(Game game, bool forgive)
         {
@@ -63,7 +55,7 @@ namespace GameTests
         [Fact]
         public void FirstRunPlaysTheTutorialStory()
         {
-            var game = StartWithoutTheMillFire();
+            var game = GameStart.RunWithoutTheMillFire();
             var jack = Assert.IsType<StorySituation>(Active(game));
             Assert.Equal(("Jack of Spades", "First"), (jack.GetID(), jack.story.data.currentStage));
             Assert.Equal("Jack of Spades", Text("Name"));
@@ -95,7 +87,7 @@ namespace GameTests
         [Fact]
         public void TheJacksConfessionCompletesTheFirstQuestAndUnlocksTheHamlet()
         {
-            var game = StartWithoutTheMillFire();
+            var game = GameStart.RunWithoutTheMillFire();
             Assert.Equal("A Hamlet by the Ford", game.missions.GetCurrentQuest().title);
             Assert.False(game.decks.GetDeck("Hamlet").isInUse);
             Decide(game, true);
@@ -108,7 +100,7 @@ namespace GameTests
         [Fact]
         public void TheKillerTakesCoinsOrPromisesToReturn()
         {
-            var game = StartWithoutTheMillFire();
+            var game = GameStart.RunWithoutTheMillFire();
             game.tutorials.Complete(Tutorials.Step.FirstNewSeason);
             game.decks.UnlockDeck("Town");
             Decide(game, true);
@@ -140,7 +132,7 @@ namespace GameTests
         [Fact]
         public void TheJesterTakesThePriestToTheCircus()
         {
-            var game = StartWithoutTheMillFire();
+            var game = GameStart.RunWithoutTheMillFire();
             game.tutorials.Complete(Tutorials.Step.FirstNewSeason);
             Decide(game, true);
             Decide(game, true);
@@ -156,7 +148,7 @@ namespace GameTests
         [Fact]
         public void ASecondPriestMeetsTheJacksNewGameCardAndNoWifesTutorial()
         {
-            var game = StartWithoutTheMillFire();
+            var game = GameStart.RunWithoutTheMillFire();
             Decide(game, true); // the Jack's opening: his card, then the deed he confesses
             Decide(game, true);
             EndDay(game); // Maria's tutorial comes before the evening
@@ -194,7 +186,7 @@ namespace GameTests
         [Fact]
         public void AConfessionChallengeFailsOnceItCanNoLongerBeMet()
         {
-            var game = StartWithoutTheMillFire();
+            var game = GameStart.RunWithoutTheMillFire();
             var (trials, confession) = BeginTrials(game);
             for (int i = 0; i < 4 && confession.punishment < 2; i++)
                 Decide(game, false);
@@ -209,7 +201,7 @@ namespace GameTests
         [Fact]
         public void AChallengeCardStillInTheDaysDrawIsNotDealtAfterTheResult()
         {
-            var game = StartWithoutTheMillFire();
+            var game = GameStart.RunWithoutTheMillFire();
             var (trials, confession) = BeginTrials(game);
             for (int i = 0; i < 8 && confession.forgiveness < 4; i++)
                 Decide(game, true);
@@ -229,7 +221,7 @@ namespace GameTests
         [Fact]
         public void TheBishopsTrialsChallengesSucceedOrFail()
         {
-            var game = StartWithoutTheMillFire();
+            var game = GameStart.RunWithoutTheMillFire();
             var (trials, confession) = BeginTrials(game);
             int Passed() => (int)trials.evaluator.GetVariable("passed").getArgumentValue();
             for (int i = 0; i < 8 && !confession.isFinished; i++)

@@ -110,7 +110,7 @@ namespace GameTests
         [Fact]
         public void TheSeasonPoolEndsTheSeasonWithStatsGrowthAndNextSeasonPages()
         {
-            var game = GameStart.Run();
+            var game = GameStart.RunWithoutTheMillFire();
             for (int i = 0; i < 60 && Find("SeasonStats(Clone)") == null; i++)
             {
                 Command(i % 2 == 0 ? "key RightArrow" : "key LeftArrow");

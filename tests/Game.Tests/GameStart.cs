@@ -27,6 +27,14 @@ namespace GameTests
             return Game.Get();
         }
 
+        // The game as Run starts it, with the mill fire left out of the Hamlet's deal: it ends the work day wherever it comes.
+        public static Game RunWithoutTheMillFire()
+        {
+            var game = Run();
+            game.decks.GetDeck("Hamlet").stories.Find(x => x.name == "MillFire").weight = 0;
+            return game;
+        }
+
         // Runs frames until the condition holds, for at most ten real seconds: a web answer comes on a later frame, in real time.
         public static void RunUntil(Func<bool> condition)
         {
