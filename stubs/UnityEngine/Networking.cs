@@ -41,7 +41,7 @@ namespace UnityEngine
             });
         }
 
-        internal bool Finish() => Time.frameCount > frame && (task == null || task.IsCompleted);
+        internal bool Done() => Time.frameCount > frame && (task == null || task.IsCompleted);
     }
 
     public sealed class WWWForm
@@ -67,12 +67,12 @@ namespace UnityEngine
         public WWW(string url) { this.url = url; call = new WebCall(url, "GET", null, null); }
         public WWW(string url, WWWForm form) { this.url = url; call = new WebCall(url, "POST", form.data, form.headers["Content-Type"]); }
         public string url { get; }
-        public bool isDone => call.Finish();
+        public bool isDone => call.Done();
         public override bool keepWaiting => !isDone;
-        public string error => call.Finish() ? call.error : null;
-        public byte[] bytes => call.Finish() ? call.bytes : null;
+        public string error => call.Done() ? call.error : null;
+        public byte[] bytes => call.Done() ? call.bytes : null;
         public string text => Encoding.UTF8.GetString(bytes);
-        public Dictionary<string, string> responseHeaders => call.Finish() ? call.headers ?? new Dictionary<string, string>() : null;
+        public Dictionary<string, string> responseHeaders => call.Done() ? call.headers ?? new Dictionary<string, string>() : null;
     }
 }
 
@@ -110,7 +110,7 @@ namespace UnityEngine.Networking
             if (downloadHandler != null) downloadHandler.call = call;
             return new UnityWebRequestAsyncOperation { req = this };
         }
-        public bool isDone => call != null && call.Finish();
+        public bool isDone => call != null && call.Done();
         public string error => isDone ? call.error : null;
     }
 }

@@ -87,6 +87,7 @@ namespace GameTests
             Assert.Equal(names, server.events.Take(names.Count).Select(e => e.name));
             Assert.Contains("GameOpen", server.events.Skip(names.Count).Select(e => e.name));
             Assert.All(server.events, e => Assert.Equal(Tracker(save)["uniqueID"].Value, e.Prop("distinct_id")));
+            Assert.Equal(0, Tracker(save)["payloads"].Count);
         }
 
         [Fact]
