@@ -45,12 +45,13 @@ namespace GameTests
         public void EffectDemoSetsTimeScaleAndOpensCapturesAndClosesThePopup()
         {
             Start(Host.TestScene.BuildEffectDemo);
-            var popup = Find("PopupRoot").GetComponent<Animator>();
             Command("tap SlowBtn");
             Assert.Equal(0.1f, Time.timeScale);
+            Assert.Null(Find("PopupRoot"));
             foreach (var state in new[] { "Open", "Capture", "Close" })
             {
                 Assert.Equal("", Command("tap " + state + "Btn"));
+                var popup = Find("PopupRoot").GetComponent<Animator>();
                 Assert.True(popup.GetCurrentAnimatorStateInfo(0).IsName(state), state);
             }
             Command("tap NormalBtn");

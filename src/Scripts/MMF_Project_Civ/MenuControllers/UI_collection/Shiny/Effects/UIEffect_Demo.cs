@@ -28,7 +28,7 @@ namespace Coffee.UIExtensions
 		/// </summary>
 		public void Open (Animator anim)
 		{
-			anim.GetComponentInChildren<UIEffectCapturedImage> ().Capture ();
+			anim.GetComponentInChildren<UIEffectCapturedImage> (true).Capture ();
             anim.gameObject.SetActive (true);
 			anim.SetTrigger ("Open");
 		}
