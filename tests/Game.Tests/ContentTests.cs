@@ -95,6 +95,12 @@ namespace GameTests
             Assert.True(game.decks.GetDeck("Hamlet").isInUse);
             Assert.NotNull(game.decks.confessions.random.Find(p => (p as RandomPerson)?.data.deck == "Hamlet"));
             Assert.Equal("The Crooked Tankard", game.missions.GetCurrentQuest().title);
+
+            // a quest line reset, then forced through from its start
+            var line = game.missions.quests[0];
+            line.Reset();
+            line.ForceComplete();
+            Assert.Same(line.end, line.current);
         }
 
         [Fact]
@@ -196,6 +202,19 @@ namespace GameTests
             Assert.Equal((0, 3), (confession.forgiveness, confession.punishment));
             Assert.Null(trials.evaluator.GetVariable("passed"));
             Assert.StartsWith("Second trial", ((CardNode)trials.stage.current).GetLine());
+        }
+
+        [Fact]
+        public void AConfessionChallengeWithTwoTargetsFailsOnceTheSmallerIsOutOfReach()
+        {
+            var game = GameStart.RunWithoutTheMillFire();
+            var (trials, confession) = BeginTrials(game);
+            confession.node.punishRequirement = 2; // five of the seven forgiven and two punished
+            for (int i = 0; i < 12 && confession.forgiveness < 6 && !confession.isFinished; i++)
+                Decide(game, true);
+            Assert.True(confession.isFinished);
+            Assert.Equal((6, 0), (confession.forgiveness, confession.punishment));
+            Assert.Null(trials.evaluator.GetVariable("passed"));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using SOLDANO;
@@ -26,6 +27,18 @@ namespace GameTests
             Assert.False(csv.data[1].BoolValue("enabled"));
             Assert.Equal("He said \"no\"\nand left", csv.data[1]["line"]);
             Assert.Equal("#ERROR", csv.data[1]["missing"]);
+
+            // the same numbers on a device whose locale writes decimals with a comma
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Equal(1.5, Read("weight\n1.5\n").data[0].DoubleValue("weight"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using ContentNodes;
 using GARROTIX;
 using LORNEREX;
@@ -48,6 +49,16 @@ namespace GameTests
             situation.OnPlayerDecision(false);
             Assert.Null(story.stage.current);
             Assert.True(story.completed);
+        }
+
+        [Fact]
+        public void ASpecialPersonsGraphBeginsThroughItsImpersonationUpToItsCallbackCard()
+        {
+            var game = GameStart.Run();
+            var person = ScriptableObject.CreateInstance<ScriptedPerson>();
+            person.Initialize(game, Resources.Load<CardGraph>("Tests/Callback"));
+            Assert.True(Task.Run(person.Begin).Wait(5000));
+            Assert.Equal("Tap the clock, Father.", Assert.IsType<CallbackCardNode>(person.graph.current).line);
         }
     }
 }

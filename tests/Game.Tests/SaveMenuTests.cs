@@ -50,6 +50,13 @@ namespace GameTests
             Assert.StartsWith("Bless me", Line());
 
             Forgive(2);
+            string cut = File.ReadAllText(file).Substring(0, 200); // a save cut short
+            File.WriteAllText(file, cut);
+            GameStart.Run(save);
+            Assert.Equal(cut, File.ReadAllText(broken));
+            Assert.StartsWith("Bless me", Line());
+
+            Forgive(2);
             StartOnSave(save, root => root["buildNumber"].AsInt = 124);
             Assert.NotNull(Find("InfoPopup(Clone)"));
             Assert.Null(Find("Paragraph(Clone)"));

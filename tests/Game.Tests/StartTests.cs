@@ -1,5 +1,7 @@
+using System.IO;
 using System.Linq;
 using GARROTIX;
+using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
@@ -70,11 +72,23 @@ namespace GameTests
             Judge(game, false);
             SaveManager.Save(game);
             var (day, gold, gauges) = (game.time.day, game.purse.goldCoins, Gauges(game));
+            var characters = game.storyCharManager.characters.ToDictionary(c => c.name, c => c.ToJSON().ToString());
+
+            // the story characters saved in another order than the game lists them
+            string file = Path.Combine(save, "persistence.dat");
+            var root = JSONNode.LoadFromFile(file);
+            var saved = root["characters"]["characters"];
+            var reversed = new JSONArray();
+            for (int i = saved.Count - 1; i >= 0; i--)
+                reversed.Add(saved[i]);
+            root["characters"]["characters"] = reversed;
+            root.SaveToFile(file);
 
             game = GameStart.Run(save);
             Assert.Equal(day, game.time.day);
             Assert.Equal(gold, game.purse.goldCoins);
             Assert.Equal(gauges, Gauges(game));
+            Assert.Equal(characters, game.storyCharManager.characters.ToDictionary(c => c.name, c => c.ToJSON().ToString()));
         }
     }
 }

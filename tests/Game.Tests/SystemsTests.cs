@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using GARROTIX;
 using SimpleJSON;
 using SOLDANO;
@@ -18,11 +19,11 @@ namespace GameTests
             return person;
         }
 
-        static SinData Deed(Game game, string professions, string season)
+        static SinData Deed(Game game, string professions, string season, string gender = "Neutral")
         {
             var csv = new CSVReader(Encoding.UTF8.GetBytes(
                 "ID,Sin,Whisper,Group,Forgive,Punish,Category,Gender Requirement,Profession Requirement,Season Requirement,Forgive Sin Modifiers,Punish Sin Modifiers\n" +
-                "1,I lied.,,,,,Boast,Neutral,\"" + professions + "\"," + season + ",Boast(5),Boast(-5)\n"));
+                "1,I lied.,,,,,Boast," + gender + ",\"" + professions + "\"," + season + ",Boast(5),Boast(-5)\n"));
             return SinData.FromCSV(csv.data[0], game.sins);
         }
 
@@ -39,6 +40,38 @@ namespace GameTests
             var other = game.time.GetSeasonType() == GameTime.Season.Winter ? "Summer" : "Winter";
             Assert.False(Deed(game, "Baker", other).CheckConstraints(Person("Baker", IPerson.Wealth.Poor)));
             Assert.True(Deed(game, "Baker", game.time.GetSeasonType().ToString()).CheckConstraints(Person("Baker", IPerson.Wealth.Poor)));
+
+            // an empty gender column is no requirement
+            Assert.True(new Sin(game, Deed(game, "Baker", "Any", "")).IsCompatible(Person("Baker", IPerson.Wealth.Poor)));
+        }
+
+        [Fact]
+        public void DeedTextNamesItsPeopleAndKeepsOtherDollarSigns()
+        {
+            var game = GameStart.Run();
+            var owed = Deed(game, "Baker", "Any");
+            owed.text = "I owe $5 to $maleName.";
+            string said = null;
+            Assert.True(Task.Run(() => said = RandomSituation.PreprocessSin(new Sin(game, owed))).Wait(5000));
+            Assert.StartsWith("I owe $5 to ", said);
+            Assert.DoesNotContain("$maleName", said);
+        }
+
+        [Fact]
+        public void DrawsPreferTheLeastDrawnDeedsAndCategories()
+        {
+            var game = GameStart.Run();
+            game.sins.Reset();
+            var baker = Person("Baker", IPerson.Wealth.Poor);
+            var deeds = Enumerable.Range(0, 6).Select(_ => (ISin)new Sin(game, Deed(game, "Baker", "Any"))).ToList();
+            var dealer = new SinCardDealer(game);
+            dealer.Append(deeds);
+            var drawn = Enumerable.Range(0, 12).Select(_ => dealer.GetNextSin(baker)).ToList();
+            Assert.All(deeds, d => Assert.Equal(2, drawn.Count(x => x == d)));
+
+            // twelve prides drawn, no envy: envy is drawn at full weight, pride at the least
+            Assert.Equal(1f, game.sins.GetDrawWeight(game.sins.categories[(int)DeadlySin.Envy]));
+            Assert.Equal(0.05f, game.sins.GetDrawWeight(game.sins.categories[(int)DeadlySin.Boast]), 3);
         }
 
         [Fact]

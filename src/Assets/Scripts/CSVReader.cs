@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -151,7 +152,7 @@ namespace SOLDANO
 
                     if (bool.TryParse(col_val, out b_val))
                         obj = b_val;
-                    else if (double.TryParse(col_val, out d_val))
+                    else if (double.TryParse(col_val, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d_val))
                         obj = d_val;
                     else
                         obj = col_val;

@@ -134,7 +134,7 @@ public class OccurenceDeck : IDeck
             {
                 value.occurences = occCount;
                 this.entries[i] = value;
-                if (value.occurences > this.minOccurences)
+                if (value.occurences < this.minOccurences)
                 {
                     this.minOccurences = value.occurences;
                 }

@@ -86,7 +86,7 @@ namespace GARROTIX
                 reference.FromJSON(jsonPreempts[i]);
                 
                 var node = reference.Resolve(game);
-                if(node != null)
+                if(node is ContentNodes.PreemptChallengeNode)
                 {
                     var preemptNode = node as ContentNodes.PreemptChallengeNode;
                     preemptions.Add(new PreemptChallengeWhisper(preemptNode));

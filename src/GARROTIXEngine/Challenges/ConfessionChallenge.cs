@@ -90,12 +90,12 @@ namespace GARROTIX
 
             if(forgiveTarget)
             {
-                var forgiveLeft = (node.forgiveRequirement - forgiveness);
-                return left - forgiveLeft;
+                var forgiveLeft = System.Math.Max(0, node.forgiveRequirement - forgiveness);
+                return left - forgiveLeft - System.Math.Max(0, node.punishRequirement - punishment);
             }
 
-            var punishLeft = (node.punishRequirement - punishment);
-            return left - punishLeft;
+            var punishLeft = System.Math.Max(0, node.punishRequirement - punishment);
+            return left - punishLeft - System.Math.Max(0, node.forgiveRequirement - forgiveness);
         }
 
         public JSONNode ToJSON()

@@ -75,7 +75,16 @@ namespace GARROTIX
                 onLoadEnded(false);
             };
 
-            var root = JSONNode.LoadFromFile(fPath);
+            JSONNode root = null;
+            if (!DoSafeLoadStep(() =>
+            {
+                root = JSONNode.LoadFromFile(fPath);
+            }, "file"))
+            {
+                //failed. break 
+                onLoadFailed();
+                yield break;
+            }
 
             //first deal with version changes
             if (!VersionHandler.Check(root))

@@ -134,7 +134,7 @@ namespace GARROTIX
 
         public void OnSinDrawn(ISin sin)
         {
-            minOccurences = occurences[0];
+            minOccurences = int.MaxValue;
 
             DeadlySinCategory scat = categories[(int)sin.GetDeadlySin()];
             for (int o = 0; o < occurences.Length; o++)
@@ -142,10 +142,6 @@ namespace GARROTIX
                 if (categories[o] == scat)
                 {
                     occurences[o]++;
-                }
-                else
-                {
-                    continue;
                 }
 
                 if (occurences[o] < minOccurences)

@@ -120,7 +120,9 @@ namespace GARROTIX
 			JSONArray a = root["characters"].AsArray;
 			for (int i = 0; i < a.Count; i++)
 			{
-				characters[i].FromJSON(a[i]);
+				StoryPerson person = Get(a[i]["id"]);
+				if (person != null)
+					person.FromJSON(a[i]);
 			}
 		}
 			

@@ -314,7 +314,7 @@ public class GameDeckDefinition : GARROTIX.IAchievable
                 int amount = 15;
                 if (int.TryParse(tokens[1], out amount) == false) {
                     Debug.LogWarning("[GameDeckDefinition] Incorrect parameter " + tokens[1] + " for DeedPool modifier.");
-                    return;
+                    continue;
                 }
                 game.decks.confessions.Replenish(amount);
             } else {

@@ -59,7 +59,7 @@ namespace GARROTIX
             /* Execute the story until we get to a node that requires decision-making. */
             int i = 0;
             const int InfiniteLoopLimiter = 10000;
-            while (data.stage.current != null && !(data.stage.current is ContentNodes.IDecisionNode)) {
+            while (data.stage.current != null && !(data.stage.current is ContentNodes.IDecisionNode) && !(data.stage.current is ContentNodes.CallbackCardNode)) {
                 data.stage.current.Trigger(true);
 
                 i++;

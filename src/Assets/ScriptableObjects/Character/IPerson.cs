@@ -99,6 +99,8 @@ public abstract class IPerson : ScriptableObject, IGameCard
             return Gender.Male;
         else if (genderStr == "Female")
             return Gender.Female;
+        else if (genderStr == "Neutral")
+            return Gender.Neutral;
         else
         {
             Debug.LogWarning("[GenderFromString] Unknown gender: " + genderStr + ". Fallback to Male.");

@@ -203,7 +203,7 @@ namespace GARROTIX
         {
             if (str == "Male") return IPerson.Gender.Male;
             else if (str == "Female") return IPerson.Gender.Female;
-            else if (str == "Neutral") return IPerson.Gender.Neutral;
+            else if (str == "Neutral" || str == "") return IPerson.Gender.Neutral;
             else throw new Exception("Unexpected type of gender: " + str);
         }
 

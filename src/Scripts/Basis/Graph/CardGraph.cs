@@ -37,7 +37,7 @@ namespace GARROTIX
         public void Begin()
         {
             this.context.OnLog("[CardGraph Started]");
-            while (this.current != null && !(this.current is ContentNodes.IDecisionNode))
+            while (this.current != null && !(this.current is ContentNodes.IDecisionNode) && !(this.current is ContentNodes.CallbackCardNode))
             {
                 this.current.Trigger(true);
             }

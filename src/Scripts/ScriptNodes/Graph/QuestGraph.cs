@@ -70,7 +70,7 @@ namespace LORNEREX
         {
             while(current != end)
             {
-                QuestNode quest = current as QuestNode;
+                QuestNode quest = GetQuest();
                 quest.SetState(QuestNode.State.Completed);
                 quest.SetState(QuestNode.State.Claimed);
             }

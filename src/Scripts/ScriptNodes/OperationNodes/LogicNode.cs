@@ -53,7 +53,7 @@ namespace OperationNodes
             }
             else
             {
-                bool satisfied = true;
+                bool satisfied = false;
                 for (int o=0; o<outputs.Count; ++o)
                 {
                     LOutput output = outputs[o];

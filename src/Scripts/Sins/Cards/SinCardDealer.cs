@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using SOLDANO.Cards;
 using SimpleJSON;
 using UnityEngine;
@@ -98,6 +99,7 @@ namespace GARROTIX
             }
 
             res.occurences++;
+            minOccurences = sins.Min(x => x.occurences);
             res.sin.OnWillUse(p);
 
             return res.sin;

@@ -184,9 +184,10 @@ namespace GARROTIX {
 
             string desc = sin.description;
             int nameStart = -1;
+            int searchFrom = 0;
 
             do {
-                nameStart = desc.IndexOf('$');
+                nameStart = desc.IndexOf('$', searchFrom);
 
                 if (nameStart != -1) {
                     string head = desc.Substring(0, nameStart);
@@ -216,6 +217,8 @@ namespace GARROTIX {
                         newNames.Add(newName);
 
                         desc = head + newName + postName;
+                    } else {
+                        searchFrom = nameStart + 1;
                     }
                 }
             } while (nameStart != -1);

@@ -25,7 +25,8 @@ namespace ContentNodes
             graph.current = this;
             if (prewarm)
             {
-                graph.parentStory.currentCharacter = characterIdx;
+                if (graph.parentStory != null)
+                    graph.parentStory.currentCharacter = characterIdx;
                 Propagate(GetOutputPort("next"), prewarm);
                 return;
             }

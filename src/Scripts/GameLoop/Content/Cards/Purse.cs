@@ -133,7 +133,8 @@ namespace GARROTIX
         /// Callback for a completed day
         /// </summary>
         /// <param name="day">Day.</param>
-        private void OnDayEnded(int day)
+        /// <param name="countDebt">If false, only the new day's log is opened (a new season keeps its debt days).</param>
+        private void OnDayEnded(int day, bool countDebt = true)
         {
             List<Transaction> newList = new List<Transaction>();
             newList.Add(
@@ -144,6 +145,8 @@ namespace GARROTIX
                     isStart = true
                 });
             theMoneyLog.Add(newList);
+            if (!countDebt)
+                return;
 
             // Game over condition check for debt
             if (goldCoins < 0)
@@ -181,7 +184,7 @@ namespace GARROTIX
                 subscriptions.Clear();
             }
             theMoneyLog = new List<List<Transaction>>();
-            OnDayEnded(0);
+            OnDayEnded(0, resetCoinsToo);
         }
 
         /// <summary>

@@ -49,11 +49,11 @@ namespace GARROTIX {
 
 		public void OnEndingOccured(string endingID) {
 			if (endings.ContainsKey(endingID)) {
-				if (endings[endingID].timesOccured == 0) {
+				endings[endingID].timesOccured++;
+				if (endings[endingID].timesOccured == 1) {
 					Game.Get().bonuses.AddBonus(endings[endingID].reward);
 					 SaveManager.Save(Game.Get());
 				}
-				endings[endingID].timesOccured++;
 			} else {
 				Debug.LogWarning("[EndingManager] Invalid ending id " + endingID + ".\n\nPlease contact dev!!!");
 			}
