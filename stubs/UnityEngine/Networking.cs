@@ -91,7 +91,7 @@ namespace UnityEngine.Networking
         public override bool isDone => req.isDone;
     }
 
-    public sealed class UnityWebRequest
+    public sealed class UnityWebRequest : IDisposable
     {
         WebCall call;
         byte[] body;
@@ -112,5 +112,6 @@ namespace UnityEngine.Networking
         }
         public bool isDone => call != null && call.Done();
         public string error => isDone ? call.error : null;
+        public void Dispose() { }
     }
 }

@@ -84,6 +84,12 @@ namespace GameTests
             Assert.Equal("0", TextOf("FamilyView(Clone)/Upkeep/Cost"));
             Tap("Allowance");
             Assert.Equal("-" + upkeep, TextOf("FamilyView(Clone)/Upkeep/Cost"));
+            // an entry set to another member, with another allowance, leaves the allowance of the one it showed
+            var son = game.family.members[1];
+            son.hasAllowance = false;
+            Find("FamilyView(Clone)").GetComponentInChildren<FamilyViewEntry>().Set(son);
+            Assert.True(game.family.members[0].hasAllowance);
+            Assert.False(son.hasAllowance);
             Tap("CloseBtn");
 
             foreach (var (button, screen, close) in new[] { ("ParishBtn", "ParishView(Clone)", "CloseBtn"), ("TavernBtn", "TavernView(Clone)", "ExitBtn"), ("MissionBtn", "MissionView(Clone)", "CloseBtn") })
@@ -118,11 +124,15 @@ namespace GameTests
             }
             Assert.True(game.decks.confessions.IsCompleted());
             Assert.Equal(game.seasonStats.peopleConfessed.ToString(), TextOf("SeasonStats(Clone)/Confessed/Number"));
+            int gold = game.purse.goldCoins, debtDays = game.purse.consecutiveDebtDays;
+            game.purse.AddTransaction("Alms", -10 - gold); // the season ends in debt: its days in debt were counted at the day's end
             Tap("NextBtn", 3f);
             Assert.NotNull(Find("NextSeason(Clone)"));
             Tap("NextBtn", 3f);
             Assert.Null(Find("EndSeasonScreen(Clone)"));
             Assert.Equal((1, 1), (game.time.season, game.time.day));
+            Assert.Equal(debtDays, game.purse.consecutiveDebtDays);
+            game.purse.AddTransaction("Alms", 10 + gold);
             Assert.False(game.decks.confessions.IsCompleted());
             Assert.Equal(0, game.seasonStats.peopleConfessed);
 
@@ -154,6 +164,12 @@ namespace GameTests
                 Tap("NextBtn", 3f);
             Assert.Equal(3, game.time.season);
             Assert.NotNull(game.situationHandler.GetActive());
+
+            // the end-season cheat on a deed completes the pool in any season
+            for (int i = 0; i < 10 && !(game.situationHandler.GetActive() is RandomSituation); i++)
+                StartTests.Judge(game, true);
+            Command("key R");
+            Assert.True(game.decks.confessions.IsCompleted());
         }
     }
 }

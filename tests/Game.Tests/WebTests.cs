@@ -102,6 +102,11 @@ namespace GameTests
             Do("tap Clock");
             Do("tap FlagASinBtn");
             Do("tap Content/SituationEntry(Clone)");
+            // an empty draw bucket shown, then the situation's own: its entries show again
+            var bucket = Host.Program.Find("SituationWatcherView(Clone)").GetComponent<SituationWatcherView>().bucketView;
+            bucket.Show(new BucketSnapshot(0));
+            Do("tap DrawBucketBtn");
+            Assert.True(bucket.EntryPrefab.activeInHierarchy);
             Do("type Form/Comment wrong sin here");
             Do("tap SubmitBtn");
             GameStart.RunUntil(() => server.reports.Count > 0);

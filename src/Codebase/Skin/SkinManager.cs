@@ -67,10 +67,9 @@ namespace GARROTIX
 				return;
 			
 			// Remember current person and destroy existing skin.
-			IPerson cur = null;
+			IPerson cur = game.confessionary.current;
 			if (currentSkin != null)
 			{
-				cur = game.confessionary.current;
 				Object.Destroy(currentSkin.gameObject);
 				currentSkin = null;
 			}
@@ -93,7 +92,8 @@ namespace GARROTIX
 
 		public void ForceRefresh()
 		{
-			Object.Destroy(currentSkin.gameObject);
+			if (currentSkin != null)
+				Object.Destroy(currentSkin.gameObject);
 			currentSkin = null;
 			
 			SkinID id = activeSkin;

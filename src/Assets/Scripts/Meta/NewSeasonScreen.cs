@@ -164,12 +164,11 @@ public class NewSeasonScreen : MonoBehaviour {
 
                     string richText = count + " " + entries[i].profession;
                     txt.text = IPerson.GetColoredByWealth(richText, kvp.Key);
+                    memberCount++;
                 }
                 else {
                     Debug.LogWarning("[NewSeasonScreen] Profession " + entries[i].profession + " has 0 count in deck " + gdd.name);
                 }
-
-                memberCount++;
             }
         }
 

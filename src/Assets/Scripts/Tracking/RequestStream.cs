@@ -127,8 +127,8 @@ namespace GARROTIX.Tracking
             pendingPayloads.Add(request);
             MixPanelTracker.GetOrCreate().Save();
 
-            byte[] asBytes = System.Text.Encoding.ASCII.GetBytes(request.data.ToString());
-            string base64encoded = Convert.ToBase64String(asBytes);
+            byte[] asBytes = System.Text.Encoding.UTF8.GetBytes(request.data.ToString());
+            string base64encoded = Uri.EscapeDataString(Convert.ToBase64String(asBytes));
 
             string getUrl = string.Empty;
 
@@ -174,7 +174,8 @@ namespace GARROTIX.Tracking
             }
             else
             {
-                int intStatus = int.Parse(response2);
+                int intStatus;
+                int.TryParse(response2, out intStatus);
                 if (intStatus == 0)
                 {
                     Debug.LogWarning("[MixPanelTracker] Error on MixPanel side: " + response2);

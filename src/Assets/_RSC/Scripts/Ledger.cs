@@ -35,6 +35,7 @@ public class Ledger : MonoBehaviour, SOLDANO.BackKeyReceiver
 	void Populate (List<Transaction> transactions)
 	{
 		List<string> customEntries = new List<string> ();
+		GameObject lastInstance = entryPrefab;
 		for (int i = 0; i < transactions.Count; i++) {
 			if (i == 0) {
 				SetInEntry (startAmount, transactions [i].description, transactions [i].delta, true);
@@ -66,8 +67,9 @@ public class Ledger : MonoBehaviour, SOLDANO.BackKeyReceiver
 					instance = entryPrefab;
 				} else {
 					instance = Instantiate (entryPrefab, scrollContainer);
-					instance.transform.SetSiblingIndex (entryPrefab.transform.GetSiblingIndex () + 1);
+					instance.transform.SetSiblingIndex (lastInstance.transform.GetSiblingIndex () + 1);
 				}
+				lastInstance = instance;
 				SetInEntry (instance, t.description, t.delta);
 			}
 		}
@@ -91,7 +93,7 @@ public class Ledger : MonoBehaviour, SOLDANO.BackKeyReceiver
 
 	void SetInEntry (GameObject entry, string label, int value, bool hidePlusSign = false)
 	{
-		if (value == 0) {
+		if (value == 0 && !hidePlusSign) {
 			return;
 		}
 		Text labelT = entry.transform.Find ("Name").GetComponent<Text> ();

@@ -27,6 +27,11 @@ public class CanvasParticles : MonoBehaviour
         rtCamera.targetTexture = texture;
     }
 
+    private void OnDestroy()
+    {
+        Destroy(texture);
+    }
+
     public void PlayEffect(GameObject Prefab)
     {
         if (activeEffect != null)

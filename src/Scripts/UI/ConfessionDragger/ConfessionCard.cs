@@ -164,6 +164,7 @@ public class ConfessionCard : MonoBehaviour, IBeginDragHandler, IEndDragHandler,
 
         LeanTween.cancel(this.gameObject);
         StopAllCoroutines();
+        isPlaying = false;
         deedRT.anchoredPosition = basePoint;
         deedRT.localRotation = Quaternion.identity;
         view.SetAnswerColor(!blockLeft ? normalColor : blockedColor , !blockRight ? normalColor : blockedColor);
@@ -442,6 +443,7 @@ public class ConfessionCard : MonoBehaviour, IBeginDragHandler, IEndDragHandler,
     {
         if (isPlaying)
             yield break;
+        isPlaying = true;
 
         // Prepare vectors
         Vector2 startPos = GetScreenPoint();
@@ -508,7 +510,7 @@ public class ConfessionCard : MonoBehaviour, IBeginDragHandler, IEndDragHandler,
         Vector2 median = Vector3.zero;
         foreach (var point in worldPoints)
         {
-            Vector2 screenPoint = Camera.main.ScreenToViewportPoint(point);
+            Vector2 screenPoint = Camera.main.WorldToScreenPoint(point);
             median += screenPoint;
         }
         median /= worldPoints.Length;

@@ -44,7 +44,7 @@ public class TavernViewPage : SOLDANO.IPageScrollerPage
 
         this.currentValue.text = category.value + string.Empty;
         float min = 0;
-        float max = 0;
+        float max = 100;
         float t = (category.value - min) / (max - min);
         
         RectTransform parent = this.sliderKnob.transform.parent.GetComponent<RectTransform>();

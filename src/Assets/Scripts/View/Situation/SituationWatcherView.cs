@@ -144,8 +144,9 @@ public class SituationWatcherView : MonoBehaviour, BackKeyReceiver {
 	}
 
 	IEnumerator DoReportSinRequest(WWWForm form) {
-		UnityWebRequest req = UnityWebRequest.Post("https://studio.example/garrotix/reportSin.php", form);
-		yield return req.SendWebRequest();
+		using (UnityWebRequest req = UnityWebRequest.Post("https://studio.example/garrotix/reportSin.php", form)) {
+			yield return req.SendWebRequest();
+		}
 	}
 
 	void OnDestroy() {

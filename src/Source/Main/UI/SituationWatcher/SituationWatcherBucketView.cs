@@ -22,6 +22,7 @@ public class SituationWatcherBucketView : MonoBehaviour
             EntryPrefab.SetActive(false);
             return;
         }
+        EntryPrefab.SetActive(true);
 
         for (int i = 0; i < snapshot.types.Length; i++)
         {

@@ -50,9 +50,9 @@ public class FamilyViewEntry : MonoBehaviour {
         this.nameField.text = member.name;
         this.costField.text = "-" + member.cost;
 
-        this.RefreshAllowance();
-
         this.toggle.onValueChanged.RemoveAllListeners();
+
+        this.RefreshAllowance();
 
         this.toggle.onValueChanged.AddListener((bool newValue) => {
             Game g = Game.Get();
