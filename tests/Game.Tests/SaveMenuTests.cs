@@ -28,7 +28,7 @@ namespace GameTests
         static string Line() => Find("Paragraph(Clone)").GetComponent<UnityEngine.UI.Text>().text;
 
         // Starts on a save that the first run wrote, changed by edit.
-        static Game StartOnSave(string save, System.Action<JSONNode> edit)
+        internal static Game StartOnSave(string save, System.Action<JSONNode> edit)
         {
             string file = Path.Combine(save, "persistence.dat");
             var root = JSONNode.LoadFromFile(file);

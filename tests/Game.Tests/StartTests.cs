@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using GARROTIX;
 using SimpleJSON;
@@ -75,16 +74,14 @@ namespace GameTests
             var characters = game.storyCharManager.characters.ToDictionary(c => c.name, c => c.ToJSON().ToString());
 
             // the story characters saved in another order than the game lists them
-            string file = Path.Combine(save, "persistence.dat");
-            var root = JSONNode.LoadFromFile(file);
-            var saved = root["characters"]["characters"];
-            var reversed = new JSONArray();
-            for (int i = saved.Count - 1; i >= 0; i--)
-                reversed.Add(saved[i]);
-            root["characters"]["characters"] = reversed;
-            root.SaveToFile(file);
-
-            game = GameStart.Run(save);
+            game = SaveMenuTests.StartOnSave(save, root =>
+            {
+                var saved = root["characters"]["characters"];
+                var reversed = new JSONArray();
+                for (int i = saved.Count - 1; i >= 0; i--)
+                    reversed.Add(saved[i]);
+                root["characters"]["characters"] = reversed;
+            });
             Assert.Equal(day, game.time.day);
             Assert.Equal(gold, game.purse.goldCoins);
             Assert.Equal(gauges, Gauges(game));

@@ -84,18 +84,12 @@ namespace GARROTIX
 
         public int OpposedConfessionsUntilFailure()
         {
-            var forgiveTarget = HasForgiveTarget();
             int confessed = GetConfessed();
             var left = node.confessionCount - confessed;
 
-            if(forgiveTarget)
-            {
-                var forgiveLeft = System.Math.Max(0, node.forgiveRequirement - forgiveness);
-                return left - forgiveLeft - System.Math.Max(0, node.punishRequirement - punishment);
-            }
-
+            var forgiveLeft = System.Math.Max(0, node.forgiveRequirement - forgiveness);
             var punishLeft = System.Math.Max(0, node.punishRequirement - punishment);
-            return left - punishLeft - System.Math.Max(0, node.forgiveRequirement - forgiveness);
+            return left - forgiveLeft - punishLeft;
         }
 
         public JSONNode ToJSON()
