@@ -76,7 +76,7 @@ namespace Host
             return "";
         }
 
-        // The active object whose name or path ends with the given name (the deepest last-found wins ties by order).
+        // The active object whose name or path ends with the given name (ties: the first found, depth-first in sibling order).
         public static GameObject Find(string name)
         {
             foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects())

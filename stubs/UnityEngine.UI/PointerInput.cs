@@ -1,4 +1,4 @@
-// Stand-in for Unity's input module (host control API of the contract): clicks and drags sent to the handlers of an object, as the EventSystem does.
+// Stand-in for Unity's input module (a host control API, like PlayerLoop): clicks and drags sent to the handlers of an object, as the EventSystem does.
 using System;
 using UnityEngine.UI;
 

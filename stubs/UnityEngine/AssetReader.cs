@@ -1,4 +1,4 @@
-// Stand-in for Unity's asset deserialization: builds prefabs and ScriptableObjects from the JSON asset format (see the contract), filling fields by reflection.
+// Stand-in for Unity's asset deserialization: builds prefabs and ScriptableObjects from the JSON asset format, filling fields by reflection.
 using System;
 using System.Collections;
 using System.Collections.Generic;

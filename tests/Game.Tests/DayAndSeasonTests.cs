@@ -8,7 +8,7 @@ using static Host.Program;
 
 namespace GameTests
 {
-    // Issue 9, jobs 1-3 through the host's commands: confessions, the work day and its evening, the season's end.
+    // Through the host's commands: confessions, the work day and its evening, the season's end.
     public class DayAndSeasonTests
     {
         static int[] Gauges(Game game) => game.sins.categories.Select(c => c.value).ToArray();

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace GameTests
 {
-    // The game's web jobs against the web stand-in server (stubs/WebServer) on loopback: analytics events sent,
+    // The game's web calls against the web stand-in server (stubs/WebServer) on loopback: analytics events sent,
     // kept in theBigT.dat while offline and sent on the next start, a sin report posted by the situation watcher.
     public class WebTests : IDisposable
     {
