@@ -97,8 +97,7 @@ namespace SOLDANO
                 else if (value.GetType() == typeof(string))
                 {
                     char c = ((string)value)[0];
-                    bool y = c == 'T' || c == 't' || c == 'Y' || c == 'y';
-                    return y;
+                    return c == 'T' || c == 't' || c == 'Y' || c == 'y';
                 }
             }
             catch (Exception)

@@ -167,7 +167,6 @@ public class ConfessionCardView : MonoBehaviour
 				bool isEmpty = (deed == null);
 				for (int i = 0; i < categoryView.thumbs.Count; i++)
 				{
-					var thumb = categoryView.thumbs[i];
 					if (isEmpty)
 					{
 						mods.Add(0);
@@ -368,8 +367,7 @@ public class ConfessionCardView : MonoBehaviour
 		for (int i = 0; i < deedParent.childCount; i++)
 		{
 			var child = deedParent.GetChild(i) as RectTransform;
-			var l = child.rect.height;
-			h += l;
+			h += child.rect.height;
 		}
 
 		// Adjust size

@@ -357,16 +357,14 @@ public class Game : MonoBehaviour, LORNEREX.IBBContext
 	/// <returns><c>true</c> if this instance is at season end; otherwise, <c>false</c>.</returns>
 	public bool IsAtSeasonEnd(bool ignoreBuffer = false)
 	{
-		bool b1 = this.decks.confessions.IsCompleted();
-		if (!b1)
+		if (!this.decks.confessions.IsCompleted())
 		{
 			return false;
 		}
 
 		if (!ignoreBuffer)
 		{
-			bool b2 = this.situations.situationBuffer.queue.Count == 0;
-			if (!b2)
+			if (this.situations.situationBuffer.queue.Count != 0)
 			{
 				return false;
 			}
@@ -420,8 +418,8 @@ public class Game : MonoBehaviour, LORNEREX.IBBContext
 	/// </summary>
 	public float ComputeSeasonCompletedPercent()
 	{
-		int a = 0, b = 0;
-		return this.ComputeSeasonCompletedPercent(ref a, ref b);
+		int totalPeople = 0, confessedPeople = 0;
+		return this.ComputeSeasonCompletedPercent(ref totalPeople, ref confessedPeople);
 	}
 
 	public float ComputeSeasonCompletedPercent(ref int totalPeople, ref int confessedPeople)
@@ -430,10 +428,10 @@ public class Game : MonoBehaviour, LORNEREX.IBBContext
 		confessedPeople = 0;
 		this.decks.confessions.ComputeStats(ref totalPeople, ref confessedPeople);
 
-		int storyCount = this.situations.situationBuffer.GetRegularConfessionCount();
-		confessedPeople -= storyCount;
+		int bufferedConfessions = this.situations.situationBuffer.GetRegularConfessionCount();
+		confessedPeople -= bufferedConfessions;
 
-		return ((float) confessedPeople) / ((float) totalPeople);
+		return ((float) confessedPeople) / totalPeople;
 	}
 
 	/// <summary>
@@ -608,8 +606,7 @@ public class GameDecks {
 	{
 		this.game = game;
 		// GameData is read fully at Awake, therefore there is no need to wait on the Start.
-		GameData gd = this.game.data;
-		yield return this.ReadData(gd);
+		yield return this.ReadData(this.game.data);
 	}
 
 	/// <summary>
@@ -796,31 +793,26 @@ public class GameDecks {
 		{
 			int j1;
 			GARROTIX.SituationID sID;
-			GARROTIX.SituationID sID1;
 			for (j1 = 0; j1 < newPeople.Count; j1++)
 			{
-				sID1 = new GARROTIX.SituationID();
-				sID1.type = GARROTIX.ISituation.Type.Scripted;
-				sID1.deckID = newPeople[j1].graph.deck;
-				sID1.id = newPeople[j1].graph.name;
-				sID1.baseWeight = newPeople[j1].graph.initialWeight;
-
-				sID = sID1;
+				sID = new GARROTIX.SituationID();
+				sID.type = GARROTIX.ISituation.Type.Scripted;
+				sID.deckID = newPeople[j1].graph.deck;
+				sID.id = newPeople[j1].graph.name;
+				sID.baseWeight = newPeople[j1].graph.initialWeight;
 
 				this.game.situations.AddSituation(sID, sID.baseWeight);
 			}
 
 			for (int l = 0; l < newStories.Count; l++)
 			{
-				sID1 = new GARROTIX.SituationID();
-				sID1.type = GARROTIX.ISituation.Type.Story;
-				sID1.deckID = newStories[l].data.deck;
-				sID1.id = newStories[l].data.name;
-				sID1.baseWeight = newStories[l].weight;
+				sID = new GARROTIX.SituationID();
+				sID.type = GARROTIX.ISituation.Type.Story;
+				sID.deckID = newStories[l].data.deck;
+				sID.id = newStories[l].data.name;
+				sID.baseWeight = newStories[l].weight;
 
-				GARROTIX.SituationID storyID = sID1;
-
-				this.game.situations.AddSituation(storyID, storyID.baseWeight);
+				this.game.situations.AddSituation(sID, sID.baseWeight);
 			}
 		}
 
@@ -837,8 +829,7 @@ public class GameDecks {
 	{
 		foreach (KeyValuePair<string, GameDeckDefinition> pair in this.decks)
 		{
-			string sid = id;
-			GARROTIX.CardGraph sp = pair.Value.special.Find(x => x.name == sid);
+			GARROTIX.CardGraph sp = pair.Value.special.Find(x => x.name == id);
 			if (sp != null)
 			{
 				return sp;
@@ -859,9 +850,7 @@ public class GameDecks {
 	{
 		foreach (KeyValuePair<string, GameDeckDefinition> pair in this.decks)
 		{
-			string sid = id;
-			string sdeck = deck;
-			LORNEREX.Story s = pair.Value.stories.Find(x => x.deck == sdeck && x.name == sid);
+			LORNEREX.Story s = pair.Value.stories.Find(x => x.deck == deck && x.name == id);
 			if (s != null)
 			{
 				return s;

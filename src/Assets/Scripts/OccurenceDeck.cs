@@ -57,19 +57,19 @@ public class OccurenceDeck : IDeck
 
     public IGameCard Draw(Func<IGameCard, bool> condition = null)
     {
-        int num = -1;
+        int found = -1;
         for (int i = 0; i < this.entries.Count; i++)
         {
             if (condition != null && !condition(this.entries[i].card))
             {
                 continue;
             }
-            num = i;
+            found = i;
             break;
         }
-        if (num != -1)
+        if (found != -1)
         {
-            OccurenceDeck.CardEntry value = this.entries[num];
+            OccurenceDeck.CardEntry value = this.entries[found];
             if (value.occurences == this.maxOccurences)
             {
                 value.occurences++;
@@ -78,15 +78,13 @@ public class OccurenceDeck : IDeck
             {
                 value.occurences = this.maxOccurences;
             }
-            this.entries[num] = value;
+            this.entries[found] = value;
             this.entries.Sort();
-            OccurenceDeck.CardEntry cardEntry = this.entries[0];
-            if (cardEntry.occurences > this.minOccurences)
+            if (this.entries[0].occurences > this.minOccurences)
             {
                 this.minOccurences = this.entries[0].occurences;
             }
-            OccurenceDeck.CardEntry cardEntry2 = this.entries[this.entries.Count - 1];
-            if (cardEntry2.occurences > this.maxOccurences)
+            if (this.entries[this.entries.Count - 1].occurences > this.maxOccurences)
             {
                 this.maxOccurences = this.entries[this.entries.Count - 1].occurences;
             }
@@ -98,14 +96,14 @@ public class OccurenceDeck : IDeck
     public void Shuffle()
     {
         System.Random random = new System.Random();
-        int num = this.entries.Count;
-        while (num > 1)
+        int n = this.entries.Count;
+        while (n > 1)
         {
-            int index = random.Next(0, num) % num;
-            num--;
+            int index = random.Next(0, n) % n;
+            n--;
             OccurenceDeck.CardEntry value = this.entries[index];
-            this.entries[index] = this.entries[num];
-            this.entries[num] = value;
+            this.entries[index] = this.entries[n];
+            this.entries[n] = value;
         }
     }
 
@@ -154,20 +152,20 @@ public class OccurenceDeck : IDeck
         }));
     }
 
-    public void OverrideOccurences(int season)
+    public void OverrideOccurences(int occurences)
     {
         for (int i = 0; i < this.entries.Count; i++)
         {
             OccurenceDeck.CardEntry value = this.entries[i];
-            value.occurences = season;
+            value.occurences = occurences;
             this.entries[i] = value;
         }
         this.entries.ForEach(delegate (OccurenceDeck.CardEntry x)
         {
-            x.occurences = season;
+            x.occurences = occurences;
         });
-        this.maxOccurences = season;
-        this.minOccurences = season;
+        this.maxOccurences = occurences;
+        this.minOccurences = occurences;
     }
 
     private OccurenceDeck.CardEntry MakeEntry(IGameCard card)
@@ -227,35 +225,35 @@ public class OccurenceDeck : IDeck
 
     public virtual JSONNode ToJSON()
     {
-        JSONClass jsonclass = new JSONClass();
-        jsonclass["type"] = "OccurenceDeck";
-        jsonclass["minOccurences"] = new JSONData(this.minOccurences);
-        jsonclass["maxOccurences"] = new JSONData(this.maxOccurences);
-        JSONArray jsonarray = new JSONArray();
+        JSONClass root = new JSONClass();
+        root["type"] = "OccurenceDeck";
+        root["minOccurences"] = new JSONData(this.minOccurences);
+        root["maxOccurences"] = new JSONData(this.maxOccurences);
+        JSONArray array = new JSONArray();
         for (int i = 0; i < this.entries.Count; i++)
         {
-            jsonarray.Add(this.entries[i].ToJSON());
+            array.Add(this.entries[i].ToJSON());
         }
-        jsonclass["entries"] = jsonarray;
-        return jsonclass;
+        root["entries"] = array;
+        return root;
     }
 
     public virtual void FromJSON(JSONNode root)
     {
         this.minOccurences = root["minOccurences"].AsInt;
         this.maxOccurences = root["maxOccurences"].AsInt;
-        JSONArray asArray = root["entries"].AsArray;
-        for (int i = 0; i < asArray.Count; i++)
+        JSONArray array = root["entries"].AsArray;
+        for (int i = 0; i < array.Count; i++)
         {
             OccurenceDeck.CardEntry item = default(OccurenceDeck.CardEntry);
-            item.FromJSON(asArray[i]);
+            item.FromJSON(array[i]);
             if (item.card != null)
             {
                 this.entries.Add(item);
             }
             else
             {
-                Debug.LogWarning("[OccurenceDeck] Card lost. Could not be loaded: " + asArray[i].ToString());
+                Debug.LogWarning("[OccurenceDeck] Card lost. Could not be loaded: " + array[i].ToString());
             }
         }
     }
@@ -275,10 +273,10 @@ public class OccurenceDeck : IDeck
 
         public JSONNode ToJSON()
         {
-            JSONClass jsonclass = new JSONClass();
-            jsonclass["card"] = this.card.ToJSON();
-            jsonclass["occurences"] = new JSONData(this.occurences);
-            return jsonclass;
+            JSONClass root = new JSONClass();
+            root["card"] = this.card.ToJSON();
+            root["occurences"] = new JSONData(this.occurences);
+            return root;
         }
 
         public void FromJSON(JSONNode root)

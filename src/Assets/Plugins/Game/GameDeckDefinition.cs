@@ -55,8 +55,7 @@ public class GameDeckDefinition : GARROTIX.IAchievable
         for (int i = 0; i < 6; i++)
         {
             IPerson.Wealth tier = (IPerson.Wealth)i;
-            string str = tier.ToString();
-            LoadProfessions(data[str], tier);
+            LoadProfessions(data[tier.ToString()], tier);
         }
 
         string icon = data["Icon"];
@@ -136,8 +135,8 @@ public class GameDeckDefinition : GARROTIX.IAchievable
 
         SOLDANO.CSVReader reader = new SOLDANO.CSVReader(resource.bytes);
         for (int c = 0; c < reader.data.Count; c++) {
-            SOLDANO.CSVData head = reader.data[c];
-            GARROTIX.SinData data = GARROTIX.SinData.FromCSV(head, sins);
+            SOLDANO.CSVData row = reader.data[c];
+            GARROTIX.SinData data = GARROTIX.SinData.FromCSV(row, sins);
             data.deck = name;
             sins.allSins.Add(data);
 
@@ -213,7 +212,6 @@ public class GameDeckDefinition : GARROTIX.IAchievable
     public bool HasProfession(string profession)
     {
         foreach (var pair in wealthTiers) {
-            IPerson.Wealth wealth = pair.Key;
             List<DemographicEntry> entries = pair.Value;
             for (int i = 0; i < entries.Count; i++) {
                 if (entries[i].profession == profession) {
@@ -228,9 +226,9 @@ public class GameDeckDefinition : GARROTIX.IAchievable
     {
         /* Check if it belongs to a sin group. */
         if (!string.IsNullOrEmpty(data.group)) {
-            GARROTIX.SinGroupData list = groupSins.Find(x => x.id == data.group);
-            if (list != null) {
-                list.sins.Add(data); 
+            GARROTIX.SinGroupData group = groupSins.Find(x => x.id == data.group);
+            if (group != null) {
+                group.sins.Add(data); 
             } else {
                 GARROTIX.SinGroupData newGroup = new GARROTIX.SinGroupData(data.group);
                 newGroup.sins.Add(data);
@@ -260,7 +258,6 @@ public class GameDeckDefinition : GARROTIX.IAchievable
         int count = 0;
 
         foreach (var pair in wealthTiers) {
-            IPerson.Wealth wealth = pair.Key;
             List<DemographicEntry> entries = pair.Value;
 
             for (int i = 0; i < entries.Count; i++) {

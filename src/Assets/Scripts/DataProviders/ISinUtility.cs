@@ -26,8 +26,7 @@ namespace GARROTIX
             {
                 if (parts.Length != 2) return null;
 
-                SinGroup sinGroup = game.decks.sins.FindSinGroup(parts[1], deck);
-                sin = sinGroup;
+                sin = game.decks.sins.FindSinGroup(parts[1], deck);
             }
             else
             {

@@ -19,18 +19,17 @@ namespace GARROTIX {
 			for(int i=0; i<reader.data.Count; i++) {
 				SOLDANO.CSVData line = reader.data[i];
 				string trigger = line["Trigger"];
-				string description = line["Description"];	string content = line["Content"];	string shortReason = line["ShortReason"];	string aceComment = line["AceComment"];	string achievement = line["Achievement"];	string reward = line["Reward"];	string rewardDescription = line["Reward Description"];
 				string art = line["ArtID"];
 
 				Ending e = new Ending();
 				e.id = trigger;
-				e.description = description;
-				e.content = content;
-				e.shortReason = shortReason;
-				e.aceComment = aceComment;
-				e.achievement = achievement;
-				e.reward = reward;
-				e.rewardDescription = rewardDescription;
+				e.description = line["Description"];
+				e.content = line["Content"];
+				e.shortReason = line["ShortReason"];
+				e.aceComment = line["AceComment"];
+				e.achievement = line["Achievement"];
+				e.reward = line["Reward"];
+				e.rewardDescription = line["Reward Description"];
 
 				e.graphic = Resources.Load<Sprite>("Deaths/Graphics/" + art);
 				if (e.graphic == null) {

@@ -23,9 +23,9 @@ public class NewSeasonScreen : MonoBehaviour {
 
     public static IEnumerator DoRoutine(RectTransform parent, Game game) {
 
-        NewSeasonScreen ses = NewSeasonScreen.Spawn(parent, game);
+        NewSeasonScreen screen = NewSeasonScreen.Spawn(parent, game);
 
-        while (ses != null) { yield return null; }
+        while (screen != null) { yield return null; }
     }
 
     public static NewSeasonScreen Spawn(RectTransform parent, Game game) {
@@ -77,9 +77,9 @@ public class NewSeasonScreen : MonoBehaviour {
 
         // Upkeep
         {
-            var wealth = this.game.family.TryIncreaseUpkeep();
+            var newMember = this.game.family.TryIncreaseUpkeep();
 
-            if (wealth != null) {
+            if (newMember != null) {
                 this.PopulateUpkeep();
                 upkeepParent.SetActive(true);
 
@@ -156,8 +156,7 @@ public class NewSeasonScreen : MonoBehaviour {
                         go = protoGo;
                     }
                     else {
-                        GameObject newMember = GameObject.Instantiate(protoGo, joins);
-                        go = newMember;
+                        go = GameObject.Instantiate(protoGo, joins);
                     }
 
                     Text txt = go.GetComponent<Text>();

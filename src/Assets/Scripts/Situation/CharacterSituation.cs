@@ -17,14 +17,14 @@ namespace GARROTIX {
 		public override void Play() {
 			game.confessionary.card.SetCallback(OnPlayerDecision);
 
-			string bf = RandomSituation.PreprocessSin(deed);
+			string info = RandomSituation.PreprocessSin(deed);
 
 			if (Cheats.costlySanityChecks && !deed.IsCompatible(person)) {
 				Debug.LogWarning("[RandomSituation] Incompatible sin is in play. Will continue...");
 			}
 
 			var card = game.confessionary.card;
-			card.Show(deed.data, bf, person);
+			card.Show(deed.data, info, person);
 		}
 
 		public override IPerson GetPerson() {

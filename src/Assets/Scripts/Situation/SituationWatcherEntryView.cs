@@ -21,7 +21,7 @@ public class SituationWatcherEntryView : MonoBehaviour {
 
 		if (situation.type == GARROTIX.ISituation.Type.Random) {
 			GARROTIX.RandomSituation rs = situation as GARROTIX.RandomSituation;
-			GARROTIX.Sin sin = rs.GetSin() as GARROTIX.Sin;
+			GARROTIX.Sin sin = rs.GetSin();
 			if (sin != null) {
 				description.text = sin.data.text;
 			} else {

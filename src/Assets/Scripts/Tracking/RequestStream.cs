@@ -55,10 +55,10 @@ namespace GARROTIX.Tracking
             }
 
             var eventPayload = new JSONClass();
-            eventPayload["event"] = (string)eventName;
+            eventPayload["event"] = eventName;
 
-            properties["distinct_id"] = (string)uniqueID;
-            properties["token"] = (string)token;
+            properties["distinct_id"] = uniqueID;
+            properties["token"] = token;
             properties["time"] = GetTime().ToString();
 
             eventPayload["properties"] = properties;
@@ -69,20 +69,20 @@ namespace GARROTIX.Tracking
 
         private void FlushCache()
         {            
-            Queue<Request> eventsOnlies = new Queue<Request>();
+            Queue<Request> singleRequests = new Queue<Request>();
             while(cachedPayloads.Count > 0)
             {
                 if(cachedPayloads.Peek().type != Request.RType.Single)
                 {
                     break;
                 }
-                eventsOnlies.Enqueue(cachedPayloads.Dequeue());
+                singleRequests.Enqueue(cachedPayloads.Dequeue());
                 
-                if (eventsOnlies.Count >= batchLimit)
+                if (singleRequests.Count >= batchLimit)
                     break;
             }
 
-            if (eventsOnlies.Count == 0)
+            if (singleRequests.Count == 0)
             {
                 if(cachedPayloads.Peek().type != Request.RType.Batched)
                 {
@@ -96,9 +96,9 @@ namespace GARROTIX.Tracking
             {
                 JSONArray batchPayload = new JSONArray();                
                 Request eventPayload;
-                while(eventsOnlies.Count > 0)
+                while(singleRequests.Count > 0)
                 {
-                    eventPayload = eventsOnlies.Dequeue();
+                    eventPayload = singleRequests.Dequeue();
                     batchPayload.Add(eventPayload.data);
                 }                
 
@@ -160,14 +160,14 @@ namespace GARROTIX.Tracking
                 yield break;
             }
 
-            string response2 = System.Text.Encoding.ASCII.GetString(www.bytes);            
+            string responseText = System.Text.Encoding.ASCII.GetString(www.bytes);            
             if (doVerbose)
             {            
-                var json = JSON.Parse(response2);
+                var json = JSON.Parse(responseText);
 
                 if (json["status"].AsInt == 0)
                 {
-                    Debug.LogWarning("[MixPanelTracker] Error on MixPanel side: " + response2);
+                    Debug.LogWarning("[MixPanelTracker] Error on MixPanel side: " + responseText);
                     OnRequestResult(request, Request.Result.Discard);
                     yield break;
                 }
@@ -175,10 +175,10 @@ namespace GARROTIX.Tracking
             else
             {
                 int intStatus;
-                int.TryParse(response2, out intStatus);
+                int.TryParse(responseText, out intStatus);
                 if (intStatus == 0)
                 {
-                    Debug.LogWarning("[MixPanelTracker] Error on MixPanel side: " + response2);
+                    Debug.LogWarning("[MixPanelTracker] Error on MixPanel side: " + responseText);
                     OnRequestResult(request, Request.Result.Discard);
                     yield break;
                 }
@@ -212,7 +212,7 @@ namespace GARROTIX.Tracking
         public JSONNode ToJSON()
         {
             JSONClass root = new JSONClass();
-            root["uniqueID"] = (string)uniqueID;
+            root["uniqueID"] = uniqueID;
             JSONArray payloadsArray = new JSONArray();
 
             for (int i = 0; i < pendingPayloads.Count; i++)

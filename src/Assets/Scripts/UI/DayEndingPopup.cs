@@ -18,9 +18,9 @@ public class DayEndingPopup : IModalWindow
         GameObject prefab = Game.Get().uiPrefabs.DayEndPopupPrefab;
         var newObj = Instantiate(prefab);
         newObj.transform.SetParent(parent, false);
-        DayEndingPopup manager = newObj.GetComponent<DayEndingPopup>();
-        manager.Initialize(eventDesc, doEndDay);
-        return manager;
+        DayEndingPopup popup = newObj.GetComponent<DayEndingPopup>();
+        popup.Initialize(eventDesc, doEndDay);
+        return popup;
     }
 
     public static DayEndingPopup SpawnVillageEvent(RectTransform parent, string story, string resolve, bool doEndDay = true)
@@ -28,9 +28,9 @@ public class DayEndingPopup : IModalWindow
         GameObject prefab = Game.Get().uiPrefabs.DayEndPopupPrefab;
         var newObj = Instantiate(prefab);
         newObj.transform.SetParent(parent, false);
-        DayEndingPopup manager = newObj.GetComponent<DayEndingPopup>();
-        manager.Initialize(story + "\n\n" + resolve, doEndDay);
-        return manager;
+        DayEndingPopup popup = newObj.GetComponent<DayEndingPopup>();
+        popup.Initialize(story + "\n\n" + resolve, doEndDay);
+        return popup;
     }
 
     protected override void Awake()

@@ -16,17 +16,17 @@ namespace GARROTIX
         
         public override bool Check(Game game)
         {
-            var dsC = game.sins.GetCategoryByType(deadlySin);
-            if(dsC == null)
+            var category = game.sins.GetCategoryByType(deadlySin);
+            if(category == null)
             {
                 Debug.LogWarning("[DeadlySinValuePromise] Cannot find category for type: " + deadlySin);
                 return false;
             }
 
-            if (bigger && dsC.value > categoryTarget)
+            if (bigger && category.value > categoryTarget)
                 return true;
 
-            if (smaller && dsC.value < categoryTarget)
+            if (smaller && category.value < categoryTarget)
                 return true;
 
             return false;

@@ -70,8 +70,7 @@ public class StoryPerson : IPerson, IAchievable {
 
 			var sins = sinData[deckName];
 			sins.ForEach(x => {
-				ISin fine = new StoryPersonSin(game, x);
-				tmpSins.Add(fine);
+				tmpSins.Add(new StoryPersonSin(game, x));
 			});
 
 			sinDealer.Append(tmpSins);

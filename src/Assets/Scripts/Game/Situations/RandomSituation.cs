@@ -113,12 +113,12 @@ namespace GARROTIX {
             SinData data = GetSin().data;
             if (right && data.forgiveGoldMod != 0) {
                 // Forgiven, apply forgive bonus
-                String type = data.forgiveGoldMod <= 0 ? "Alms" : "Bribe";
-                game.purse.AddTransaction("Confession of " + person.GetFullName(), data.forgiveGoldMod, type, false);
+                String category = data.forgiveGoldMod <= 0 ? "Alms" : "Bribe";
+                game.purse.AddTransaction("Confession of " + person.GetFullName(), data.forgiveGoldMod, category, false);
             } else if (!right && data.punishGoldMod != 0) {
                 // Punished, apply punish penalty
-                String type = data.punishGoldMod <= 0 ? "Alms" : "Bribe";
-                game.purse.AddTransaction("Confession of " + person.GetFullName(), data.punishGoldMod, type, false);
+                String category = data.punishGoldMod <= 0 ? "Alms" : "Bribe";
+                game.purse.AddTransaction("Confession of " + person.GetFullName(), data.punishGoldMod, category, false);
             }
 
             if (game.onSituationDone != null) {
@@ -130,14 +130,12 @@ namespace GARROTIX {
         }
 
         public override SituationID AsSituationID() {
-            SituationID sRef = new SituationID {
+            return new SituationID {
                 type = Type.Random,
                 deckID = deed.GetDeck(),
                 id = GetID(),
                 payload = deed.GetID()
             };
-
-            return sRef;
         }
 
         public override void FromSituationID(SituationID sRef) {

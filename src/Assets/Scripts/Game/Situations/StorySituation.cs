@@ -68,17 +68,14 @@ namespace GARROTIX {
         }
 
         public override SituationID AsSituationID() {
-            SituationID sRef = new SituationID {
+            return new SituationID {
                 type = Type.Story,
                 deckID = story.data.deck,
                 id = GetID(),
             };
-
-            return sRef;
         }
 
         public override void FromSituationID(SituationID sRef) {
-            GameDecks decks = game.decks;
             StoryCard target = game.decks.stories.Find(
                 x => x.data.deck == sRef.deckID && x.data.name == sRef.id);
 

@@ -18,8 +18,7 @@ public class RandomStoryPerson : StoryPerson
             return base.GetPortrait();
         }
 
-        Sprite ranked = Resources.Load<Sprite>("MiscImages/RandomPerson");
-        return ranked;
+        return Resources.Load<Sprite>("MiscImages/RandomPerson");
     }
 
 	public void Assign(Story parentStory)

@@ -29,13 +29,13 @@ public class EndGameScreen : MonoBehaviour
     {
         GameObject prefab = Game.Get().uiPrefabs.EndGamePrefab;
         GameObject newObj = Instantiate(prefab, game.rt);
-        EndGameScreen cManager = newObj.GetComponent<EndGameScreen>();
-        cManager.game = game;
-        cManager.category = category;
-        cManager.onShowDone = showDone;
-        cManager.onScreenDone = callback;
-        cManager.Populate(endingID);
-        return cManager;
+        EndGameScreen screen = newObj.GetComponent<EndGameScreen>();
+        screen.game = game;
+        screen.category = category;
+        screen.onShowDone = showDone;
+        screen.onScreenDone = callback;
+        screen.Populate(endingID);
+        return screen;
     }
 
     void Populate(string endingID)

@@ -125,7 +125,7 @@ namespace ContentNodes
         /// <param name="forgive">if true, the player has chosen to forgive - false for punish</param>
         public List<int> GetMods(bool forgive)
         {
-            List<int> card = new List<int>(new int[7]); // Create 7 entries by default
+            List<int> mods = new List<int>(new int[7]); // Create 7 entries by default
             DeadlySins deadlySins = Game.Get().sins;
 
             for (int i = 0; i < 7; i++) {
@@ -149,13 +149,13 @@ namespace ContentNodes
 
                 // Set the source into the new index
                 if (forgive) {
-                    card[idx] = rightModifiers[i];
+                    mods[idx] = rightModifiers[i];
                 } else {
-                    card[idx] = leftModifiers[i];
+                    mods[idx] = leftModifiers[i];
                 }
             }
 
-            return card;
+            return mods;
         }
 
         // state-related callbacks

@@ -56,9 +56,7 @@ public class SeasonEndScreen : MonoBehaviour
     {
         var prefab = game.uiPrefabs.EndSeasonPrefab;       
         var go = GameObject.Instantiate(prefab, game.rt);       
-        var ses = go.GetComponent<SeasonEndScreen>();
-
-        return ses;
+        return go.GetComponent<SeasonEndScreen>();
     }
 
     public void Initialize(Game game, bool doInitialAnim)
@@ -125,7 +123,7 @@ public class SeasonEndScreen : MonoBehaviour
         if(nextScreens.Count == 0)
         {
             LeanTween.cancel(gameObject);
-            LeanTween.value(gameObject, 1.0f, 0.0f, fadeInTime)
+            LeanTween.value(gameObject, 1.0f, 0.0f, fadeOutTime)
                 .setEaseInCirc()
                 .setOnUpdate((float value) =>
             {
