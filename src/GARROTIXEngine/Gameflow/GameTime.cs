@@ -215,7 +215,7 @@ public class GameTime : ScriptableObject
     {
         isPaused = true;
 
-        hours = 9;
+        hours = (int)confessionStart;
         minutes = 0;
         accum = hours * 60f;
 
@@ -241,7 +241,7 @@ public class GameTime : ScriptableObject
 
         day = 1;
         
-        hours = 9;
+        hours = (int)confessionStart;
         minutes = 0;
         accum = hours * 60f;
 
@@ -347,7 +347,7 @@ public class GameTime : ScriptableObject
 
     public void RestartDay()
     {
-        hours = 9;
+        hours = (int)confessionStart;
         minutes = 0;
         accum = hours * 60f;
 

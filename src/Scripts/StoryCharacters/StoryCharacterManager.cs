@@ -30,15 +30,15 @@ namespace GARROTIX
 			StoryPerson[] peopleData = Resources.LoadAll<StoryPerson>("Characters/");
 			List<StoryPerson> people = new List<StoryPerson>(peopleData);
 
-			// CardSetup available story characters (managed through CSV)
+			// Set up available story characters (managed through CSV)
 			CSVReader charReader = new CSVReader(game.data.characters.bytes);
 			for (int c = 0; c < charReader.data.Count; c++)
 			{
-				CSVData f = charReader.data[c];
+				CSVData row = charReader.data[c];
 
-				string id = f["ID"];
-				string name = f["Display Name"];
-				string description = f["Description"];
+				string id = row["ID"];
+				string name = row["Display Name"];
+				string description = row["Description"];
 
 				StoryPerson person = people.Find(x => x.name == id);
 				if (person == null)
@@ -64,7 +64,7 @@ namespace GARROTIX
 					characters.Add(people[i]);
 			}
 			
-			// CardSetup characters
+			// Set up characters
 			for (int i = 0; i < characters.Count; i++)
 			{
 				characters[i].Initialize(game);

@@ -14,7 +14,7 @@ public class AchievementItemView : MonoBehaviour
 
     private static Color unlockedColor = new Color(234f / 255f, 175f / 255f, 46f / 255f);
     private static Color lockedColor = new Color(82f / 255f, 60f / 255f, 102f / 255f);
-    private static Color lockedColor2 = new Color(30f / 255f, 23f / 255f, 45f / 255f);
+    private static Color lockedRibbonColor = new Color(30f / 255f, 23f / 255f, 45f / 255f);
 
     public void Populate(GARROTIX.IAchievable item, AchievementView parent)
     {
@@ -37,7 +37,7 @@ public class AchievementItemView : MonoBehaviour
             shortName.color = lockedColor;
             thumbBackground.color = lockedColor;
             thumbIcon.sprite = Game.Get().endings.endingLockedSprite;
-            ribbon.color = lockedColor2;
+            ribbon.color = lockedRibbonColor;
         }
 
         RefreshNotification();

@@ -41,7 +41,7 @@ public class MainMenu : MonoBehaviour, SOLDANO.BackKeyReceiver
         SOLDANO.BackStack.Register(this);
     }
 
-    private void Populate(Game game, bool doAnim)
+    private void Populate(Game game, bool deathRedirect)
     {
         this.game = game;
         history = game.time.history;
@@ -163,8 +163,7 @@ public class MainMenu : MonoBehaviour, SOLDANO.BackKeyReceiver
 
     void OnRefreshNotifications()
     {
-        var isThere = GARROTIX.AchievementNotificationCounter.HasUnseenAchievements(game);
-        notifications.SetActive(isThere);
+        notifications.SetActive(GARROTIX.AchievementNotificationCounter.HasUnseenAchievements(game));
     }
 
     public void OnSoundToggle()

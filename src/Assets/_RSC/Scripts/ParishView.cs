@@ -59,10 +59,10 @@ public class ParishView : MonoBehaviour, SOLDANO.BackKeyReceiver
 			title.text = activeMacro.progressViewName;
 		}
 
-		int likelyConfessionsNext = 0;
-		int consolesToday = 0;
-		game.ComputeSeasonCompletedPercent (ref likelyConfessionsNext, ref consolesToday);
-		string seasonSummary = consolesToday + "/" + likelyConfessionsNext + " 人们认罪了";
+		int totalPeople = 0;
+		int confessedPeople = 0;
+		game.ComputeSeasonCompletedPercent (ref totalPeople, ref confessedPeople);
+		string seasonSummary = confessedPeople + "/" + totalPeople + " 人们认罪了";
 
 		confessionsLabel.text = seasonSummary;
 

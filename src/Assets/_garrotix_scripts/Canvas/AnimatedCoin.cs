@@ -95,11 +95,11 @@ public class AnimatedCoin : MonoBehaviour
         topBarCoinPos.x -= top.rect.width / 2;
 
         // calculate the opposite end position:
-        RectTransform oppose = game.confessionary.skin.personViewport.GetComponent<RectTransform>();
-        coinReceiveStart = oppose.position;
+        RectTransform personViewport = game.confessionary.skin.personViewport.GetComponent<RectTransform>();
+        coinReceiveStart = personViewport.position;
         coinReceiveStart.x += 100f;
-        coinReceiveStart.y -= oppose.sizeDelta.y * .75f;
-        coinGiveEnd = oppose.position;
+        coinReceiveStart.y -= personViewport.sizeDelta.y * .75f;
+        coinGiveEnd = personViewport.position;
         coinGiveEnd.x += 75f;
         coinGiveEnd.y -= 75f;
     }

@@ -27,10 +27,10 @@ namespace ContentNodes
             var game = Game.Get();
 
             var data = game.challenges.confessionChallengeData;
-            var constSins = data.CreateSins(this.challengeId);
+            var sins = data.CreateSins(this.challengeId);
 
             GARROTIX.ConfessionChallenge confession = new GARROTIX.ConfessionChallenge(game);
-            confession.Setup(challengeId, constSins, this);
+            confession.Setup(challengeId, sins, this);
 
             game.challenges.activeConfessionChallenges.Add(confession);
 

@@ -12,16 +12,16 @@ namespace ContentNodes
         {
             var newRef = new GARROTIX.StoryNodeRef();
 
-            var deck = graph.parentStory;
-            if(deck == null)
+            var story = graph.parentStory;
+            if(story == null)
             {
                 Debug.LogWarning("[IChallengeNode] Cannot create ref. Not belonging to a story.");
                 return null;
             }
 
-            newRef.deck         = deck.deck;
-            newRef.story        = deck.name;
-            newRef.stage        = deck.GetStageName(graph);
+            newRef.deck         = story.deck;
+            newRef.story        = story.name;
+            newRef.stage        = story.GetStageName(graph);
             newRef.nodeIdx      = graph.nodes.IndexOf(this);
 
             return newRef;

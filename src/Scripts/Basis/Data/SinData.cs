@@ -81,8 +81,8 @@ namespace GARROTIX
             string forgiveString = data["Forgive Sin Modifiers"];
             string punishString = data["Punish Sin Modifiers"];
 
-            var f = Explode(forgiveString);
-            var p = Explode(punishString);
+            var forgiveMods = Explode(forgiveString);
+            var punishMods = Explode(punishString);
 
             for (int i = 0; i < sins.categories.Length; i++)
             {
@@ -91,26 +91,26 @@ namespace GARROTIX
                 Modifier mod = new Modifier();
                 mod.category = category;
 
-                if (f.ContainsKey(category.name))
-                    mod.onForgive = f[category.name];
+                if (forgiveMods.ContainsKey(category.name))
+                    mod.onForgive = forgiveMods[category.name];
                 else
                     mod.onForgive = 0;
 
-                if (p.ContainsKey(category.name))
-                    mod.onPunish = p[category.name];
+                if (punishMods.ContainsKey(category.name))
+                    mod.onPunish = punishMods[category.name];
                 else
                     mod.onPunish = 0;
 
                 modifiers.Add(mod);
             }
 
-            if (f.ContainsKey("Gold"))
-                forgiveGoldMod = f["Gold"];
+            if (forgiveMods.ContainsKey("Gold"))
+                forgiveGoldMod = forgiveMods["Gold"];
 
-            if (p.ContainsKey("Gold"))
-                punishGoldMod = p["Gold"];
+            if (punishMods.ContainsKey("Gold"))
+                punishGoldMod = punishMods["Gold"];
 
-            if (f.ContainsKey("Stake"))
+            if (forgiveMods.ContainsKey("Stake"))
             {
                 GameEventInterrupt stake = new GameEventInterrupt();
                 stake.type = ScriptNodes.GameEventNode.Type.BurnOnStake;
@@ -118,7 +118,7 @@ namespace GARROTIX
 
                 forgiveInterrupts.Add(stake);
             }
-            if (p.ContainsKey("Stake"))
+            if (punishMods.ContainsKey("Stake"))
             {
                 GameEventInterrupt stake = new GameEventInterrupt();
                 stake.type = ScriptNodes.GameEventNode.Type.BurnOnStake;

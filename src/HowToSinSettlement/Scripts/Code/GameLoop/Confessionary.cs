@@ -48,10 +48,10 @@ public class Confessionary : MonoBehaviour, SOLDANO.BackKeyReceiver {
   }
 
   public void BringIn(IPerson person) {
-    IPerson firstTime = current;
+    IPerson previous = current;
     current = person;
 
-    if (firstTime == null) {
+    if (previous == null) {
       skin.personViewport.Begin();
     } else {
       skin.personViewport.Next();
