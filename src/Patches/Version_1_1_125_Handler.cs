@@ -58,8 +58,7 @@ namespace GARROTIX
             for (int i = 0; i < stories.Count; i++)
             {
                 var story = stories[i];
-                string name = (string)story["name"];
-                string deck = (string)story["deck"];
+                string name = story["name"];
 
                 if (name == "Wife")
                 {
@@ -81,7 +80,7 @@ namespace GARROTIX
             for (int i = 0; i < bucket.Count; i++)
             {
                 var situation = bucket[i]["situation"];
-                string id = (string)situation["id"];
+                string id = situation["id"];
 
                 if (id == "Wife")
                 {

@@ -134,8 +134,7 @@ public class ScriptedPerson : IPerson
 	
 	public static ScriptedPerson FromData(CardGraph data)
 	{
-		string n = data.name;
-		ScriptedPerson p = FromID(n);
+		ScriptedPerson p = FromID(data.name);
 		p.graph = data;
 		p.graph.Initialize();
 		p.InitializeData(data.character);

@@ -376,8 +376,7 @@ namespace GARROTIX
             sg.id = null;
             sg.baseWeight = genericsWeight;
 
-            SituationID id = sg;
-            selections[id] = genericsWeight;
+            selections[sg] = genericsWeight;
 
             // Populate none-generic (support/thread) stuff.
             var specials = this.game.decks.scriptedPeople;
@@ -394,8 +393,7 @@ namespace GARROTIX
                 sc.id = specials[ix].graph.name;
                 sc.baseWeight = specials[ix].graph.initialWeight;
 
-                SituationID sid = sc;
-                selections[sid] = specials[ix].graph.initialWeight;
+                selections[sc] = specials[ix].graph.initialWeight;
             }
 
             var stories = this.game.decks.stories;
@@ -418,22 +416,21 @@ namespace GARROTIX
                 ss.id = stories[ix].data.name;
                 ss.baseWeight = stories[ix].weight;
 
-                SituationID sid = ss;
-                selections[sid] = stories[ix].weight;
+                selections[ss] = stories[ix].weight;
             }
 
             // preserve old weight? there might be a savegame involved.
             if (keepExistingWeights) {
-                var selections2 = new Dictionary<SituationID, int>();
+                var existingWeights = new Dictionary<SituationID, int>();
                 foreach (var situationToAdd in selections) {
                     int w = this.bucket.GetWeight(other => other.type == situationToAdd.Key.type && other.id == situationToAdd.Key.id);
 
                     if (w != -1)
-                        selections2[situationToAdd.Key] = w;
+                        existingWeights[situationToAdd.Key] = w;
                 }
 
                 // apply on top of it.
-                foreach (var item in selections2) {
+                foreach (var item in existingWeights) {
                     selections[item.Key] = item.Value;
                 }
             }
@@ -503,10 +500,10 @@ namespace GARROTIX
             int totalPromises = 0;
 
             // first update all promises:
-            List<IPromise> promisesMeatball = this.promises.Check();
+            List<IPromise> keptPromises = this.promises.Check();
 
-            for (int ix = 0; ix < promisesMeatball.Count; ix++) {
-                IPromise promise = promisesMeatball[ix];
+            for (int ix = 0; ix < keptPromises.Count; ix++) {
+                IPromise promise = keptPromises[ix];
 
                 // remove the block from the situation:
                 SituationID sRef = promise.situation;
@@ -598,11 +595,9 @@ namespace GARROTIX
                 newId.id = "WifeTutorial";
                 newId.payload = "Tutorial";
 
-                SituationID situationID = newId;
-
                 DayEndPromise promise = IPromise.Spawn(IPromise.Type.DayEnd) as DayEndPromise;
                 promise.daysRemaining = 0;           // immidiately next
-                promise.situation = situationID;
+                promise.situation = newId;
                 promise.promisedWeight = 10;         // all your tutorial story belongs to you.
 
                 this.promises.AddPromise(promise);

@@ -92,8 +92,7 @@ public class PersonView : MonoBehaviour
 
     private void SetIcon(PersonSilhouette person)
     {
-        var a = confessionary.game.situationHandler.GetActive().GetPerson();        
-        person.icon.sprite = a.GetPortrait();        
+        person.icon.sprite = confessionary.game.situationHandler.GetActive().GetPerson().GetPortrait();        
     }
 
     private IEnumerator delayedCallback(UnityAction callback)

@@ -51,7 +51,6 @@ namespace ContentNodes {
         }
 
         public void OnDecision(bool right) {
-            Game game = Game.Get();
             situation.OnPlayerDecision(right);
 
             Propagate(GetOutputPort("exit"), false);

@@ -39,8 +39,7 @@ namespace GARROTIX
 						break;
 				}
 
-				GameObject temp = Object.Instantiate(prefab, confessionary.skinParent);
-				currentSkin = temp.GetComponent<ConfessionarySkin>();
+				currentSkin = Object.Instantiate(prefab, confessionary.skinParent).GetComponent<ConfessionarySkin>();
 				currentSkin.Initialize(confessionary);
 			}
 

@@ -65,8 +65,7 @@ namespace GARROTIX
 
             for(int i = 0; i < categoryCaps.Count; ++i)
             {
-                var jsonCap = categoryCaps[i];
-                jsonCategoryCaps.Add(jsonCap.ToJSON());
+                jsonCategoryCaps.Add(categoryCaps[i].ToJSON());
             }
             
             root["caps"] = jsonCategoryCaps;
@@ -179,9 +178,9 @@ namespace GARROTIX
 
         public void FromJSON(JSONNode root)
         {
-            deck = (string)root["deck"];
-            story = (string)root["story"];
-            stage = (string)root["stage"];
+            deck = root["deck"];
+            story = root["story"];
+            stage = root["stage"];
             nodeIdx = root["nodeIdx"].AsInt;
         }
     }

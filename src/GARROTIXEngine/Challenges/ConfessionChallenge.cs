@@ -106,7 +106,7 @@ namespace GARROTIX
 
         public void FromJSON(SimpleJSON.JSONNode root)
         {
-            id = (string)root["id"];
+            id = root["id"];
 
             var nodeRef = new StoryNodeRef();
             nodeRef.FromJSON(root["nodeRef"]);
@@ -134,7 +134,7 @@ namespace GARROTIX
 
             System.Func<SimpleJSON.JSONNode, ISin> injectSinFactory = (sinRoot) => 
             {
-                var sinData = datas.Find(x => (x.id == (int)sinRoot["id"].AsInt));
+                var sinData = datas.Find(x => (x.id == sinRoot["id"].AsInt));
                 return new Sin(game, sinData);
             };
 

@@ -22,12 +22,10 @@ namespace GARROTIX
 
             if (iPhoneX)
             {
-                var iphx = GameObject.Find("iPhoneX");
                 game.iPhoneXCheat.SetActive(true);
             }
             else
             {
-                var iphx = GameObject.Find("iPhoneX");
                 game.iPhoneXCheat.SetActive(false);
             }
         }

@@ -47,8 +47,7 @@ namespace GARROTIX
                     if (promises[i].type == IPromise.Type.DayEnd)
                         continue;
 
-                    bool result = promises[i].Check(game);
-                    if (result)
+                    if (promises[i].Check(game))
                     {
                         kept.Add(promises[i]);
                         promises.RemoveAt(i);

@@ -22,8 +22,7 @@ public class LoadingScreen : MonoBehaviour
         float accum = 0f;
         while (accum < duration )
         {
-            float lerpF = LeanTween.easeInCirc(1f, 0f, accum / duration);
-            self.alpha = lerpF;
+            self.alpha = LeanTween.easeInCirc(1f, 0f, accum / duration);
 
             accum += Time.deltaTime;
             yield return null;

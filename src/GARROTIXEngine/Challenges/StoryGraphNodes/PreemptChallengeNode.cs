@@ -29,8 +29,6 @@ namespace ContentNodes
 
         public void OnChallengeResult(bool success)
         {
-            var graph = this.graph;
-
             // Restore situation
             GARROTIX.SituationID situationId = new GARROTIX.SituationID
             {

@@ -123,8 +123,7 @@ namespace GARROTIX {
         MainMenu.Spawn(game, game.rt, true);
       };
 
-      string e = game.endings.Get(endingID);
-      if (e != null) {
+      if (game.endings.Get(endingID) != null) {
         EndGameScreen.Spawn(game, endingID, category, confirm, abort);
       }
     }

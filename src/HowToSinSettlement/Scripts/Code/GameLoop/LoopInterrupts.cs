@@ -43,8 +43,7 @@ namespace GARROTIX {
 
     public int PeekRoutineCount(Point eventPoint) {
       if (events.ContainsKey(eventPoint)) {
-        int count = events[eventPoint].Count;
-        return count;
+        return events[eventPoint].Count;
       } else {
         return 0;
       }
@@ -167,16 +166,16 @@ namespace GARROTIX {
         for (int i = 0; i < tuple.Value.Count; ++i) {
           ILoopInterrupt interrupt = tuple.Value[i];
 
-          JSONClass interrupt_ = new JSONClass();
+          JSONClass jsonInterrupt = new JSONClass();
           if (interrupt is GameEventInterrupt) {
-            interrupt_["type"] = "event";
-            interrupt_["object"] = JsonUtility.ToJson(interrupt as GameEventInterrupt);
+            jsonInterrupt["type"] = "event";
+            jsonInterrupt["object"] = JsonUtility.ToJson(interrupt as GameEventInterrupt);
           } else {
             Debug.LogWarning(
                 "[LoopInterrupts] Unrecognized object while serializing.");
             continue;
           }
-          interrupts.Add(interrupt_);
+          interrupts.Add(jsonInterrupt);
         }
 
         entry["routines"] = interrupts;
@@ -200,10 +199,10 @@ namespace GARROTIX {
         for (int j = 0; j < events.Count; ++j) {
           JSONNode interrupt = events[j];
 
-          string type = (string)interrupt["type"];
+          string type = interrupt["type"];
           if (type == "event") {
             GameEventInterrupt gei = JsonUtility.FromJson<GameEventInterrupt>(
-                (string)interrupt["object"]);
+                interrupt["object"]);
             list.Add(gei);
           } else {
             Debug.LogWarning(

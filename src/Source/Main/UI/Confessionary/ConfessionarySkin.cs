@@ -34,8 +34,8 @@ public class ConfessionarySkin : MonoBehaviour
     private void Awake()
     {
         RectTransform rect = background.GetComponent<RectTransform>();
-        float screenXDivider = (float)Screen.width / rect.rect.width;
-        float screenYDivider = (float)Screen.height / rect.rect.height;
+        float screenXDivider = Screen.width / rect.rect.width;
+        float screenYDivider = Screen.height / rect.rect.height;
         float xyMax = Mathf.Max(screenXDivider, screenYDivider);
 
         Vector3 scale = new Vector3(xyMax / rect.lossyScale.x, xyMax / rect.lossyScale.y, 1);

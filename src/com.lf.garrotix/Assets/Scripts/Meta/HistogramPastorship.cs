@@ -41,15 +41,13 @@ public class HistogramPastorship {
         Transform seasonT = this.seasons[0].transform;
         RectTransform rt = seasonT.parent.GetComponent<RectTransform>();
 
-        float res = seasonT.localPosition.y / rt.sizeDelta.y;
-        return res;
+        return seasonT.localPosition.y / rt.sizeDelta.y;
     }
 
     public float ComputeSeasonEndPos() {
         Transform seasonT = this.seasons[this.seasons.Count - 1].transform;
         RectTransform rt = seasonT.parent.GetComponent<RectTransform>();
 
-        float res = seasonT.localPosition.y / rt.sizeDelta.y;
-        return res;
+        return seasonT.localPosition.y / rt.sizeDelta.y;
     }
 }
